@@ -6,5 +6,7 @@ public enum CurrentDevice
 	IPHONE,
 	IPHONE5,
 	ANDROID_TAB,
-	ANDROID_PHONE
+	ANDROID_PHONE,
+	IPAD,
+	OSX_EDITOR
 }

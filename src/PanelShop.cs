@@ -113,6 +113,7 @@ public class PanelShop : MonoBehaviour {
     void buyTps(object sender, System.EventArgs e){
 
         exButtonToBuy = sender as exButton;
+        IAPManagerXiaomi.instance.onPurchaseSuccess = onSuccesPurchase;
         // IndexOf returns -1 for a sender not in the list, and then nothing is bought.
         int productId = btTps.IndexOf(exButtonToBuy);
 

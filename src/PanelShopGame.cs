@@ -97,6 +97,7 @@ public class PanelShopGame : MonoBehaviour {
 
     void buyRed(object sender, System.EventArgs e){
         senderBuyButton = sender as exButton;
+        IAPManagerXiaomi.instance.onPurchaseSuccess = buyRedSuccess;
         // The large product is sold only by the second button. Any other sender buys the small
         // one.
         if (sender == btEtherRed2){
@@ -125,6 +126,7 @@ public class PanelShopGame : MonoBehaviour {
 
     void buyYellow(object sender, System.EventArgs e){
         senderBuyButton = sender as exButton;
+        IAPManagerXiaomi.instance.onPurchaseSuccess = buyYellowSuccess;
         if (sender == btEtherYellow2){
             IAPManagerXiaomi.instance.buyProduct(7);
         } else {
@@ -151,6 +153,7 @@ public class PanelShopGame : MonoBehaviour {
 
     void buyBlue(object sender, System.EventArgs e){
         senderBuyButton = sender as exButton;
+        IAPManagerXiaomi.instance.onPurchaseSuccess = buyBlueSuccess;
         if (sender == btEtherBlue2){
             IAPManagerXiaomi.instance.buyProduct(9);
         } else {
@@ -175,6 +178,7 @@ public class PanelShopGame : MonoBehaviour {
 
     void buyRandom(object sender, System.EventArgs e){
         senderBuyButton = sender as exButton;
+        IAPManagerXiaomi.instance.onPurchaseSuccess = buyRandomSuccess;
         if (sender == btEtherRandom2){
             IAPManagerXiaomi.instance.buyProduct(11);
         } else {

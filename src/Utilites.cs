@@ -267,7 +267,7 @@ public static class Utilites
 	 * 
 	 * @return  IEnumerator
 	 */
-	public static IEnumerator showSprite(exSprite sp, float timeSec, System.Action onComplete)
+	public static IEnumerator showSprite(exSprite sp, float timeSec, System.Action onComplete = null)
 	{
 		sp.GetComponent<Renderer>().enabled = true;
 		float dt = sp.color.a;
@@ -297,7 +297,7 @@ public static class Utilites
 	 * 
 	 * @return	IEnumerator
 	 */
-	public static IEnumerator hideSprite(exSprite sp, float timeSec, System.Action onComplete)
+	public static IEnumerator hideSprite(exSprite sp, float timeSec, System.Action onComplete = null)
 	{
 		float dt = sp.color.a;
 		float count = dt / timeSec * 0.05f;
@@ -326,7 +326,7 @@ public static class Utilites
 		t.localPosition = new Vector3(t.localPosition.x, t.localPosition.y, z);
 	}
 	
-	public static void setLocalPosY(Transform t, float y)
+	public static void setLocalPosY(this Transform t, float y)
 	{
 		t.localPosition = new Vector3(t.localPosition.x, y, t.localPosition.z);
 	}

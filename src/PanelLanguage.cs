@@ -1,0 +1,58 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Holoville.HOTween;
+
+/// <summary>
+/// A button per language, each named as Languages names it. Choosing one switches the fonts and
+/// the language and relabels every label of the menu; the menu waits under it (ANIMATION).
+/// </summary>
+public class PanelLanguage : MonoBehaviour
+{
+	public List<exButton> btLanguages;
+	public exButton btClose;
+	public MainMenu mainMenu;
+
+	void Start()
+	{
+		btClose.onClick += hide;
+		foreach (exButton bt in btLanguages)
+			bt.onClick += HandleBtLanguageonClick;
+	}
+
+	public void show(object sender, EventArgs e)
+	{
+		if (mainMenu.state != MainMenuState.MENU)
+			return;
+		mainMenu.state = MainMenuState.ANIMATION;
+		SoundManager.playWindow();
+		Utilites.setLocalPosY(transform, 800);
+		Vector3 pos = transform.localPosition;
+		pos.y = 0;
+		HOTween.To(transform, 0.7f, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseOutBack));
+	}
+
+	public void hide(object sender, EventArgs e)
+	{
+		HOTween.To(transform, 0.7f, new TweenParms().Prop("position", new Vector3(0, 800, transform.position.z)));
+		mainMenu.state = MainMenuState.MENU;
+	}
+
+	void HandleBtLanguageonClick(object sender, EventArgs e)
+	{
+		string language = (sender as exButton).name;
+		Languages.instance.updateLanguages(language);
+		Localization.language = language;
+		relabel(mainMenu.transform.root);
+		hide(sender, e);
+	}
+
+	static void relabel(Transform t)
+	{
+		UILocalize label = t.GetComponent<UILocalize>();
+		if (label != null)
+			label.OnLocalize();
+		for (int i = 0; i < t.childCount; i++)
+			relabel(t.GetChild(i));
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelRight : MonoBehaviour
+{
+	public Transform bt1;
+	public exSpriteFont txtMoney, txtHealth, txtRash1, txtRash2, txtRash3;
+}

@@ -1,0 +1,261 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+	Level level;
+
+	// A level (index from 0) or challenge opened as the map does: from the main menu through "fon1".
+	void start(int index, bool challenge = false)
+	{
+		Play.start("splash");
+		while (Application.loadedLevelName != "main menu")
+			Engine.Frame();
+		Level.levelIndex = index;
+		Level.isChallenge = challenge;
+		LoadingPanel.instance.loadLevel("fon1");
+		while (Application.loadedLevelName != "game")
+			Engine.Frame();
+		Engine.Frame();
+		level = Engine.Find("Main Camera").GetComponent<Level>();
+	}
+
+	// No more waves, no enemies: the test makes its own.
+	void quiet()
+	{
+		level.levelManager.gameStarted = false;
+		foreach (Enemy e in level.enemies)
+			UnityEngine.Object.Destroy(e.gameObject);
+		level.enemies.Clear();
+	}
+
+	Enemy spawn(string name, string side = "right")
+	{
+		return level.levelManager.createEnemy(name, side, 0, 0, false);
+	}
+
+	Cannon place(Type type, int row, int col)
+	{
+		Cannon c = (Cannon)level.InstantiateObject(level.tower.instCannon).AddComponent(type);
+		level.tower.addCannon(row, col, c);
+		return c;
+	}
+
+	void runWhile(Func<bool> cond, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && cond(); i++)
+			Engine.Frame();
+	}
+
+	[Fact]
+	public void LevelStartsFromItsFileAndStartsTheWaves()
+	{
+		start(0);
+		LevelManager lm = level.levelManager;
+		Assert.Equal(GameState.PLAY, level.state);
+		Assert.True(lm.gameStarted);
+		Assert.Equal(275, level.initMoney);
+		Assert.Equal(level.initMoney.ToString(), level.panelRight.txtMoney.text);
+		Assert.Equal(350f, level.health);
+		Assert.Equal(3, lm.maxFloorsCount);
+		Assert.Equal(315, lm.healthStars3);
+		Assert.Equal(3, level.rashCount2);
+		Assert.Equal(6, level.tower.cells.Count);
+		Assert.True(level.waveIconLeft.gameObject.activeSelf);
+		Assert.False(level.waveIconRight.gameObject.activeSelf);
+		Assert.Same(level, Achivements.instance.level);
+	}
+
+	[Fact]
+	public void EveryMsIsTrueOnceAPeriodAndSelectionMarksOneCannon()
+	{
+		start(0);
+		int n = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Frame();
+			n += level.everyMs(100) ? 1 : 0;
+		}
+		Assert.Equal(10, n);
+		Cannon a = place(typeof(CannonMachineGun), 1, 0), b = place(typeof(CannonSawGun), 1, 2);
+		level.selectCannon(a);
+		level.selectCannon(b);
+		Assert.False(a.cannonSelect.gameObject.activeSelf);
+		Assert.True(b.cannonSelect.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ChallengeStartSetsItsTowerAndCannons()
+	{
+		LevelChallengeSettings.charges1 = 2;
+		start(1, true);
+		Assert.Equal(3, level.tower.floorsCount);
+		Assert.Equal(350 * 0.75f, level.health);
+		Assert.Equal(2, level.rashCount1);
+		Cannon c = Assert.Single(level.tower.cannons);
+		Assert.IsType<CannonHeavyGun>(c);
+		Assert.Equal(1, c.upgradeInd);
+		Assert.Equal(c.getUpgradePrice(1), c.totalMoney);
+	}
+
+	[Fact]
+	public void WavesCreateTheirEnemiesAndTheNextGroupFollows()
+	{
+		start(0);
+		Engine.Run(4.5f);
+		Assert.Equal(3, level.enemies.Count);
+		Assert.All(level.enemies, e => Assert.True(e.enemyType == "unit1" && e.side == "left" && e.x < 0));
+		foreach (Enemy e in level.enemies.ToArray())
+			e.hit(1000, false, 3);
+		Engine.Run(0.1f);
+		Assert.Equal(1, level.levelManager.getWaveGroupIndex());
+		Assert.Contains(level.enemies, e => e.side == "right");
+	}
+
+	[Fact]
+	public void EnemyStopsAtTheTowerWearsItDownAndPaysWhenKilled()
+	{
+		start(0);
+		quiet();
+		Enemy e = spawn("car");
+		Engine.Run(8);
+		Assert.Equal(-Tower.X_OFFSET + e.radius, e.x);
+		Assert.True(level.health < 350);
+		Transform t = level.tower.transform;
+		Assert.Contains(Enumerable.Range(0, t.childCount), i => t.GetChild(i).name.StartsWith("ricoshet1Small"));
+		int money = level.money, count = Saves.curSaves.enemiesCount, crits = Saves.curSaves.enemiesCountCrit;
+		e.hit(1000, true, 0);
+		Assert.Equal(money + e.money, level.money);
+		Assert.Equal(count + 1, Saves.curSaves.enemiesCount);
+		Assert.Equal(crits + 1, Saves.curSaves.enemiesCountCrit);
+		Assert.Empty(level.enemies);
+	}
+
+	[Fact]
+	public void ParachutistsComeDownAndFactoriesLetOutUnits()
+	{
+		start(0);
+		quiet();
+		Enemy p = spawn("parashut", "left");
+		Enemy f = spawn("factory");
+		Assert.Equal(-350, p.x);
+		Engine.Run(2);
+		Assert.True(p.y < Enemy.GROUND + 500 && p.x == -350);
+		Engine.Run(10);
+		Assert.Equal(Enemy.GROUND, p.y);
+		Assert.True(p.x > -350);
+		Enemy u = level.enemies.First(e => e.enemyType == "unit1");
+		Assert.Equal("right", u.side);
+		Assert.True(u.x < f.x + 1 && u.x > 165);
+	}
+
+	[Theory]
+	[InlineData(typeof(CannonMachineGun))]
+	[InlineData(typeof(CannonHeavyGun))]
+	[InlineData(typeof(CannonElectroGun))]
+	[InlineData(typeof(CannonSawGun))]
+	public void EachCannonFiresAndKills(Type type)
+	{
+		start(0);
+		quiet();
+		place(type, 1, 2);
+		Enemy e = spawn("tank1");
+		int money = level.money;
+		runWhile(() => e.alive, 40);
+		Assert.False(e.alive);
+		Assert.Equal(money + e.money, level.money);
+	}
+
+	[Fact]
+	public void SplashAndChainHitTheEnemiesAround()
+	{
+		start(0);
+		quiet();
+		Enemy a = spawn("unit1"), b = spawn("unit1");
+		b.x += 40;
+		Engine.Frame();
+		int splash = Saves.curSaves.enemiesCountSplash, chain = Saves.curSaves.enemiesCountChain;
+		new Bullet { splash = 60 }.initialize(level, null, a, a.target.position, 100, false);
+		Engine.Frame();
+		Assert.Empty(level.enemies);
+		Assert.Equal(splash + 1, Saves.curSaves.enemiesCountSplash);
+		a = spawn("unit1");
+		b = spawn("unit1");
+		b.x += 100;
+		Enemy far = spawn("unit1");
+		far.x += 300;
+		Engine.Frame();
+		new Bullet { chain = 2 }.initialize(level, null, a, a.target.position, 100, false);
+		runWhile(() => b.alive, 1);
+		Assert.False(a.alive || b.alive);
+		Assert.True(far.alive);
+		Assert.Equal(chain + 1, Saves.curSaves.enemiesCountChain);
+	}
+
+	[Fact]
+	public void TowerInPlayBreaksGrowsAndCountsItsPipes()
+	{
+		start(0);
+		quiet();
+		Tower t = level.tower;
+		Assert.Equal((360 - DateTime.Now.Minute / 59f * 360) % 360, t.arrow_minute.localRotation.eulerAngles.z, 1);
+		level.health = 200;
+		Engine.Run(0.5f);
+		Assert.Equal(5, t.floors.Sum(f => f.Find("mid").GetComponent<MovieClip>().currentFrame - 1));
+		for (int i = 1; i <= 5; i++)
+			Engine.Click(t.transform.Find("tb" + i).gameObject);
+		Assert.True(Achivements.clearAllPipes);
+		place(typeof(CannonMachineGun), 1, 0);
+		place(typeof(CannonMachineGun), 1, 2);
+		place(typeof(CannonSawGun), 2, 0);
+		place(typeof(CannonHeavyGun), 0, 1);
+		Assert.Equal(3, t.floorsCount);
+		Assert.True(t.floors[2].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void WonLevelSavesStarsAndPointsAndReturnsToTheMap()
+	{
+		start(0);
+		place(typeof(CannonMachineGun), 1, 0);
+		place(typeof(CannonMachineGun), 1, 2);
+		runWhile(() => level.state == GameState.PLAY, 90);
+		Assert.Equal(GameState.LEVEL_COMPLETE, level.state);
+		SavesProfile s = Saves.curSaves;
+		int stars = level.health >= level.levelManager.healthStars3 ? 3 : 2;
+		Assert.Equal(stars, s.stars[0]);
+		Assert.Equal(stars == 3 ? 100 : 75, s.towerPointsLevels);
+		Assert.Equal(0, s.aniCompleteLevel);
+		Assert.Equal(0, s.aniCompleteLevelPrevStars);
+		Assert.Equal(1, s.levelIndex);
+		runWhile(() => Application.loadedLevelName != "main menu", 10);
+		Assert.Equal("main menu", Application.loadedLevelName);
+		Saves.load();
+		Assert.Equal(stars, Saves.curSaves.stars[0]);
+	}
+
+	[Fact]
+	public void LostLevelPaysDefeatPointsOnly()
+	{
+		start(0);
+		level.health = 0;
+		Engine.Frame();
+		Assert.Equal(GameState.GAME_OVER, level.state);
+		Assert.Equal(12, Saves.curSaves.towerPointsLevels);
+		Assert.Equal(0, Saves.curSaves.stars[0]);
+	}
+
+	[Fact]
+	public void KeyKWritesThreeScreenshots()
+	{
+		start(0);
+		if (Directory.Exists("c:"))
+			Directory.Delete("c:", true);
+		Engine.Key(KeyCode.K);
+		Assert.Equal(3, Directory.GetFiles("c:/Screenshots", "*.png").Length);
+		Directory.Delete("c:", true);
+	}
+}
