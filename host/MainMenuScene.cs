@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -42,7 +43,7 @@ public static class MainMenuScene
 		about.panelOptions = mm.panelOptions;
 		about.panelGdrp = mm.panelGDRP;
 		mm.panelLanguage = panel<PanelLanguage>("panelLanguage", t);
-		mm.panelLanguage.btLanguages = new System.Collections.Generic.List<exButton>();
+		mm.panelLanguage.btLanguages = new List<exButton>();
 		foreach (string language in SplashScene.LANGUAGES)
 			mm.panelLanguage.btLanguages.Add(Scenes.add<exButton>(language, mm.panelLanguage.transform));
 

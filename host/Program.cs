@@ -55,7 +55,7 @@ public static class Program
 				return "mouse " + w[3] + " at " + Input.mousePosition + " on screen";
 			case "key":
 				KeyCode k;
-				if (!Enum.TryParse(w[1], true, out k))
+				if (!Enum.TryParse(w[1].Length == 1 && char.IsDigit(w[1][0]) ? "Alpha" + w[1] : w[1], true, out k))
 					return "error: no key " + w[1];
 				Engine.Key(k);
 				return "key " + k;

@@ -22,7 +22,7 @@ public class MapHelp : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The arrow points at (x, y), turned by angle, and appears after delay seconds; it also shows hint n.
+	/// The arrow, turned by angle, moves to point at (x, y) after delay seconds; hint n shows too.
 	/// </summary>
 	public void showArrow(int n, float x, float y, float angle, float delay)
 	{

@@ -43,7 +43,8 @@ public class SavesProfile
 	public bool isWaveOpen;
 	public bool isBombOpen;
 
-	// Bought research per tab; each cannon starts with its node "1".
+	// Bought research per tab; the machine gun has its node "1" from the start, the other cannons
+	// get theirs as their tabs open.
 	public List<string> upgrTowerIndex = new List<string>();
 	public List<string> upgrMachineGunIndex = new List<string>() { "1" };
 	public List<string> upgrHeavyGunIndex = new List<string>();
