@@ -3,14 +3,12 @@ using System;
 using Holoville.HOTween;
 
 /// <summary>
-/// Music and sound switches and the way to the about panel. Slides in as PanelAbout does.
+/// The way to the about panel. Slides in as PanelAbout does.
 /// </summary>
 public class PanelOptions : MonoBehaviour
 {
 	public exButton btAbout;
 	public exButton btClose;
-	public exCheckbox btMusic;
-	public exCheckbox btSound;
 	public PanelAbout panelAbout;
 
 	// 1 while the about panel is open; PanelAbout sets it back to 0.
@@ -23,10 +21,6 @@ public class PanelOptions : MonoBehaviour
 		this.mainMenu = mainMenu;
 		btAbout.onClick += HandleBtAboutonClick;
 		btClose.onClick += hide;
-		btMusic.isChecked = Saves.curSaves.musicVol > 0;
-		btSound.isChecked = Saves.curSaves.soundVol > 0;
-		btMusic.onCheckedChange += HandleBtSoundonCheckedChange;
-		btSound.onCheckedChange += HandleBtSoundonCheckedChange;
 	}
 
 	public void show(object sender, EventArgs e)
@@ -59,14 +53,5 @@ public class PanelOptions : MonoBehaviour
 	{
 		state = 1;
 		panelAbout.show(this);
-	}
-
-	void HandleBtSoundonCheckedChange(object sender, EventArgs e)
-	{
-		Saves.curSaves.musicVol = btMusic.isChecked ? 1 : 0;
-		Saves.curSaves.soundVol = btSound.isChecked ? 1 : 0;
-		SoundManager.instance.audioSrcMusic.volume = Saves.curSaves.musicVol;
-		SoundManager.instance.audioSrcSounds.volume = Saves.curSaves.soundVol;
-		Saves.save();
 	}
 }

@@ -36,9 +36,9 @@ public class SavesProfile
 	public int enemiesCountChain;
 	public int enemiesCountCrit;
 
-	public int rashCount1 = 3;
-	public int rashCount2 = 3;
-	public int rashCount3 = 3;
+	public int rashCount1;
+	public int rashCount2;
+	public int rashCount3;
 	public bool isEyeOpen;
 	public bool isWaveOpen;
 	public bool isBombOpen;

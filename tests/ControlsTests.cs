@@ -230,6 +230,7 @@ public class ControlsTests
 		start(7);
 		quiet();
 		Enemy e = level.levelManager.createEnemy("tank1", "right", 0, 0, false);
+		level.rashCount2 = Saves.curSaves.rashCount2 = 2;
 		GameObject bt = Engine.Find("Main Camera/btWave");
 		int charges = level.rashCount2, saved = Saves.curSaves.rashCount2;
 		Engine.Click(bt);

@@ -62,7 +62,6 @@ public class GameTests
 		Assert.Equal(350f, level.health);
 		Assert.Equal(3, lm.maxFloorsCount);
 		Assert.Equal(315, lm.healthStars3);
-		Assert.Equal(3, level.rashCount2);
 		Assert.Equal(6, level.tower.cells.Count);
 		Assert.True(level.waveIconLeft.gameObject.activeSelf);
 		Assert.False(level.waveIconRight.gameObject.activeSelf);

@@ -80,10 +80,6 @@ public class MenuTests
 
 		click("btOptions");
 		Assert.Equal(MainMenuState.OPTIONS, mm.state);
-		click("panelOptions/btMusic");
-		Saves.load();
-		Assert.Equal(0, Saves.curSaves.musicVol);
-		Assert.Equal(0, SoundManager.instance.audioSrcMusic.volume);
 		click("panelOptions/btAbout");
 		Assert.Equal(0, Engine.Find("Main Camera/panelAbout").transform.localPosition.y, 1);
 		Assert.Contains("Application.OpenURL", console(() => click("panelAbout/btPrivancy")));
