@@ -18,7 +18,7 @@ public static class ControlsBuilder
 		level.btEye = make<BtEye>("btEye", level);
 		level.helps = make<Helps>("helps", level);
 		make<BtWave>("btWave", level);
-		make<BtShop>("btShop", level).panelShopGame = level.panelShopGame;
+		make<BtShop>("btShop", level);
 	}
 
 	static T make<T>(string name, Level level) where T : Component

@@ -69,6 +69,9 @@ public static class GameScene
 		foreach (string n in new string[] { "instPathCircle", "instPathAng", "instPathAng2", "instPathHor", "instPathHorHalf", "instPathVert", "instPathVertHalf" })
 			typeof(Tower).GetField(n).SetValue(tower, make(n, t, typeof(exSprite), typeof(exSpriteAnimation)));
 		Scenes.fill(tower);
+		// Hidden at the start, as Tower.reset leaves them: the glows and the eye's parts.
+		foreach (string n in new string[] { "healthGlow", "cornerLeftGlow", "cornerRightGlow", "eyeEye", "eyeMG", "eyeLensEff", "eyeLensEffMoln", "eyeProgress" })
+			t.Find(n).gameObject.SetActive(false);
 		// No cannon is dragged at the start.
 		UnityEngine.Object.DestroyImmediate(tower.dragBlock.gameObject);
 		tower.dragBlock = null;

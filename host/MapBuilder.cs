@@ -38,6 +38,8 @@ public static class MapBuilder
 		foreach (exSpriteFont f in new exSpriteFont[] { rc.txtRank, map.panelRanks.congrText, br.txtCurLevel, br.txtLord, ch.txtLevel, ch.txtTowerHealth,
 			ch.txtTowerStoreys, ch.txtMaxCannons, ch.txtCannonsType, ch.txtUpgradesLevel, ch.txtSuperWeapon, ch.txtCharges })
 			f.gameObject.AddComponent<UILocalize>();
+		br.txtCurLevel.GetComponent<UILocalize>().key = "Level_XXX";
+		map.panelRanks.congrText.GetComponent<UILocalize>().key = "New_Rank_XXX";
 		foreach (exSpriteFont f in new exSpriteFont[] { rc.txtRank, ms.txtMaxStoreys, br.txtLord, ch.txtLevel })
 			f.gameObject.AddComponent<exSpriteFontAutoSize>();
 		map.panelRanks.xml = Scenes.text("ranks");

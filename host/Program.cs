@@ -53,6 +53,12 @@ public static class Program
 			case "mouse":
 				Engine.Mouse(num(w[1]), num(w[2]), w[3]);
 				return "mouse " + w[3] + " at " + Input.mousePosition + " on screen";
+			case "touch":
+				Vector3[] points = new Vector3[(w.Length - 1) / 2];
+				for (int i = 0; i < points.Length; i++)
+					points[i] = new Vector3(num(w[1 + 2 * i]), num(w[2 + 2 * i]), 0);
+				Engine.Fingers(points);
+				return points.Length + " fingers";
 			case "key":
 				KeyCode k;
 				if (!Enum.TryParse(w[1].Length == 1 && char.IsDigit(w[1][0]) ? "Alpha" + w[1] : w[1], true, out k))
@@ -67,7 +73,7 @@ public static class Program
 				List<string> roots = Engine.Roots().ConvertAll(r => r.name + (r.activeSelf ? "" : " (inactive)"));
 				return "scene \"" + Application.loadedLevelName + "\": " + string.Join(", ", roots);
 			default:
-				return "error: unknown command " + w[0] + " (wait, click, mouse, key, show, menu, scene, quit)";
+				return "error: unknown command " + w[0] + " (wait, click, mouse, touch, key, show, menu, scene, quit)";
 		}
 	}
 

@@ -38,7 +38,6 @@ public static class ResearchBuilder
 			f.gameObject.AddComponent<UILocalize>();
 		}
 		menu.textUpgradeDescr.gameObject.AddComponent<exSpriteFontAutoSize>();
-		menu.btReset.gameObject.AddComponent<exSpriteFont>();
 		foreach (exCheckbox c in new exCheckbox[] { menu.btTower, menu.btMG, menu.btHG, menu.btEG, menu.btSG })
 		{
 			Scenes.obj("locked icon", c.transform);

@@ -31,12 +31,7 @@ public static class Scenes
 
 	// Fills each unassigned public field declared in the game's scripts, as a scene where every reference is set:
 	// a component an ancestor carries, else a new child named after the field (GameObject and Transform fields always get a child).
-	public static void fill(Component c)
-	{
-		fill(c, 4);
-	}
-
-	static void fill(Component c, int depth)
+	public static void fill(Component c, int depth = 4)
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{

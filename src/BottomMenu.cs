@@ -82,6 +82,5 @@ public class BottomMenu : MonoBehaviour
 		T cannon = level.InstantiateObject(level.tower.instCannon).AddComponent<T>();
 		cannon.totalMoney = price;
 		level.tower.addCannon(0, 1, cannon);
-		level.updateGUI();
 	}
 }

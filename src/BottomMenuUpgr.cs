@@ -90,7 +90,6 @@ public class BottomMenuUpgr : MonoBehaviour
 		cannon.totalMoney += price;
 		hideAll();
 		level.tower.upgradeCannon(cannon, ind);
-		level.updateGUI();
 	}
 
 	void HandlebtSellonClick(object sender, EventArgs e)
@@ -99,6 +98,5 @@ public class BottomMenuUpgr : MonoBehaviour
 		hideAll();
 		level.tower.removeCannon(cannon);
 		level.tower.btArrowUp.gameObject.SetActive(true);
-		level.updateGUI();
 	}
 }

@@ -6,18 +6,17 @@ using UnityEngine;
 public class BtShop : MonoBehaviour
 {
 	public Level level;
-	public PanelShopGame panelShopGame;
 
 	void Update()
 	{
-		if (level.state == GameState.MENU && panelShopGame.gameObject.activeSelf && AndroidButtons.isBackDown())
+		if (level.state == GameState.MENU && level.panelShopGame.gameObject.activeSelf && AndroidButtons.isBackDown())
 		{
-			panelShopGame.hide();
+			level.panelShopGame.hide();
 		}
 	}
 
 	void OnMouseUpAsButton()
 	{
-		if (level.state == GameState.GAME) panelShopGame.show(level);
+		if (level.state == GameState.GAME) level.panelShopGame.show(level);
 	}
 }

@@ -18,6 +18,5 @@ public class BtWave : MonoBehaviour
 			Saves.save();
 		}
 		level.tower.StartCoroutine(level.tower.startElectroWave());
-		level.updateGUI();
 	}
 }

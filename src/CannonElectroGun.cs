@@ -21,7 +21,7 @@ public class CannonElectroGun : Cannon
 		modifers1 = modifers2 = modifers3_1 = modifers4_1 = new Hashtable();
 		modifers3_2 = new Hashtable {{"critical", 0.05f}};
 		modifers4_2 = new Hashtable {{"critical", 0.1f}};
-		xOffsets = new List<int> {22, 22, 24, 24, 26};
+		xOffsets = new List<int> {22, 22, 24, 24, 26, 26};
 	}
 
 	protected override void shoot()

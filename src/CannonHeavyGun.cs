@@ -22,7 +22,7 @@ public class CannonHeavyGun : Cannon
 		modifers1 = modifers2 = modifers3_2 = modifers4_2 = new Hashtable();
 		modifers3_1 = new Hashtable {{"critical", 0.05f}};
 		modifers4_1 = new Hashtable {{"critical", 0.1f}};
-		xOffsets = new List<int> {26, 26, 28, 28, 30};
+		xOffsets = new List<int> {26, 26, 28, 28, 30, 30};
 	}
 
 	protected override void shoot()

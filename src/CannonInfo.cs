@@ -23,16 +23,16 @@ public static class CannonInfo
 		// the level each one follows in the tree
 		ArrayList prev = cannon.getUpgradeParams(new int[] { 0, 0, 1, 1, 2, 3 }[ind]);
 		Object.DestroyImmediate(go);
-		float speed = System.Convert.ToSingle(cur[3]);
-		float dist = System.Convert.ToSingle(cur[6]);
+		int speed = (int)cur[3];
+		int dist = (int)cur[6];
 		string key = "MHES"["mhls".IndexOf(pref)] + "G " + n;
 		ArrayList arr = new ArrayList();
 		arr.Add(color(maxDamage(cur) > maxDamage(prev)));
 		arr.Add(speed <= 300 ? "Very Fast" : speed <= 600 ? "Fast" : speed <= 900 ? "Medium" : "Slow");
-		arr.Add(color(speed < System.Convert.ToSingle(prev[3])));
+		arr.Add(color(speed < (int)prev[3]));
 		arr.Add(color((int)cur[4] > (int)prev[4]));
 		arr.Add(dist >= 340 ? "Long" : dist >= 280 ? "Medium" : "Short");
-		arr.Add(color(dist > System.Convert.ToSingle(prev[6])));
+		arr.Add(color(dist > (int)prev[6]));
 		arr.Add(key);
 		arr.Add(cur[1]);
 		arr.Add(key + "_Description");

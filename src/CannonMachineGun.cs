@@ -18,7 +18,7 @@ public class CannonMachineGun : Cannon
 		modifers1 = modifers2 = modifers3_2 = modifers4_2 = new Hashtable();
 		modifers3_1 = new Hashtable {{"critical", 0.05f}};
 		modifers4_1 = new Hashtable {{"critical", 0.1f}};
-		xOffsets = new List<int> {20, 20, 22, 22, 24};
+		xOffsets = new List<int> {20, 20, 22, 22, 24, 24};
 	}
 
 	protected override void shoot()

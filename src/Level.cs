@@ -43,6 +43,9 @@ public class Level : MonoBehaviour
 
 	void Start()
 	{
+		// The loading panel muted both sources; the level sets them again as MainMenu.Start does.
+		SoundManager.instance.audioSrcMusic.volume = Saves.curSaves.musicVol;
+		SoundManager.instance.audioSrcSounds.volume = Saves.curSaves.soundVol;
 		levelManager = new LevelManager(this);
 		Achivements.instance.initialize(this);
 		health = 350 + Upgrades.getUpgr("TOWER", "health") * 350;
@@ -56,7 +59,6 @@ public class Level : MonoBehaviour
 		levelManager.showFirstIcons();
 		state = GameState.PLAY;
 		levelManager.startWaves();
-		updateGUI();
 	}
 
 	void Update()

@@ -26,7 +26,6 @@ public class Map : MonoBehaviour
 	public MouseInteractive btAchievements;
 	public MouseInteractive btEnc;
 	public MouseInteractive btBack;
-	public float growTime = 1;
 	
 	List<LevelButton> levels = new List<LevelButton>();
 	List<LevelButton> challenges = new List<LevelButton>();
@@ -145,7 +144,8 @@ public class Map : MonoBehaviour
 	
 	IEnumerator growCourutine(LevelButton bt)
 	{
-		yield return new WaitForSeconds(growTime);
+		// the length of the grow animation
+		yield return new WaitForSeconds(1);
 		// hide stops the animation meanwhile
 		if (isAnimation)
 			bt.onCompleteGrowAni();

@@ -1,15 +1,12 @@
-using UnityEngine;
 using System;
-using Holoville.HOTween;
 
 /// <summary>
 /// The data consent panel. The menu waits under it (ANIMATION) until Accept, which saves
 /// GDRP_SHOWN so later starts skip it.
 /// </summary>
-public class PanelGDRP : MonoBehaviour
+public class PanelGDRP : SlidingPanel
 {
 	public exButton btAccept;
-	public MainMenu mainMenu;
 
 	MainMenuState prevState;
 
@@ -21,19 +18,13 @@ public class PanelGDRP : MonoBehaviour
 	public void show()
 	{
 		prevState = mainMenu.state;
-		mainMenu.state = MainMenuState.ANIMATION;
-		SoundManager.playWindow();
-		Utilites.setLocalPosY(transform, 800);
-		Vector3 pos = transform.localPosition;
-		pos.y = 0;
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseOutBack));
+		slideIn(MainMenuState.ANIMATION);
 	}
 
 	void HandleBtAcceptonClick(object sender, EventArgs e)
 	{
 		Saves.curSaves.GDRP_SHOWN = true;
 		Saves.save();
-		mainMenu.state = prevState;
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("position", new Vector3(0, 800, transform.position.z)));
+		slideOut(prevState);
 	}
 }

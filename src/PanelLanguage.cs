@@ -1,17 +1,15 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Holoville.HOTween;
 
 /// <summary>
 /// A button per language, each named as Languages names it. Choosing one switches the fonts and
 /// the language and relabels every label of the menu; the menu waits under it (ANIMATION).
 /// </summary>
-public class PanelLanguage : MonoBehaviour
+public class PanelLanguage : SlidingPanel
 {
 	public List<exButton> btLanguages;
 	public exButton btClose;
-	public MainMenu mainMenu;
 
 	void Start()
 	{
@@ -22,20 +20,13 @@ public class PanelLanguage : MonoBehaviour
 
 	public void show(object sender, EventArgs e)
 	{
-		if (mainMenu.state != MainMenuState.MENU)
-			return;
-		mainMenu.state = MainMenuState.ANIMATION;
-		SoundManager.playWindow();
-		Utilites.setLocalPosY(transform, 800);
-		Vector3 pos = transform.localPosition;
-		pos.y = 0;
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseOutBack));
+		if (mainMenu.state == MainMenuState.MENU)
+			slideIn(MainMenuState.ANIMATION);
 	}
 
 	public void hide(object sender, EventArgs e)
 	{
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("position", new Vector3(0, 800, transform.position.z)));
-		mainMenu.state = MainMenuState.MENU;
+		slideOut(MainMenuState.MENU);
 	}
 
 	void HandleBtLanguageonClick(object sender, EventArgs e)

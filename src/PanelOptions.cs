@@ -1,11 +1,9 @@
-using UnityEngine;
 using System;
-using Holoville.HOTween;
 
 /// <summary>
-/// The way to the about panel. Slides in as PanelAbout does.
+/// The way to the about panel.
 /// </summary>
-public class PanelOptions : MonoBehaviour
+public class PanelOptions : SlidingPanel
 {
 	public exButton btAbout;
 	public exButton btClose;
@@ -13,8 +11,6 @@ public class PanelOptions : MonoBehaviour
 
 	// 1 while the about panel is open; PanelAbout sets it back to 0.
 	public int state;
-
-	MainMenu mainMenu;
 
 	public void initialize(MainMenu mainMenu)
 	{
@@ -25,14 +21,8 @@ public class PanelOptions : MonoBehaviour
 
 	public void show(object sender, EventArgs e)
 	{
-		if (mainMenu.state != MainMenuState.MENU)
-			return;
-		mainMenu.state = MainMenuState.OPTIONS;
-		SoundManager.playWindow();
-		Utilites.setLocalPosY(transform, 800);
-		Vector3 pos = transform.localPosition;
-		pos.y = 0;
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseOutBack));
+		if (mainMenu.state == MainMenuState.MENU)
+			slideIn(MainMenuState.OPTIONS);
 	}
 
 	/// <summary>
@@ -41,12 +31,9 @@ public class PanelOptions : MonoBehaviour
 	public void hide(object sender, EventArgs e)
 	{
 		if (state == 1)
-		{
 			panelAbout.hide();
-			return;
-		}
-		HOTween.To(transform, 0.7f, new TweenParms().Prop("position", new Vector3(0, 800, transform.position.z)));
-		mainMenu.state = MainMenuState.MENU;
+		else
+			slideOut(MainMenuState.MENU);
 	}
 
 	void HandleBtAboutonClick(object sender, EventArgs e)

@@ -47,7 +47,7 @@ public class SoundManager : MonoBehaviour
 	public static void playWindow() { play(instance.window); }
 
 	/// <summary>
-	/// Fades both sources out, before a scene change; the next scene sets the volumes again.
+	/// Fades both sources out, before a scene change; MainMenu.Start sets the volumes again.
 	/// </summary>
 	public static void muteSmoothAll(float time)
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Breaks its sprite font's text into lines no wider than maxWidth (0: as written) whenever the
-/// text changes, counts the lines and reports through onProcessText.
+/// text changes and counts the lines; a change after the first text is reported through onProcessText.
 /// </summary>
 [RequireComponent(typeof(exSpriteFont))]
 public class exSpriteFontAutoSize : MonoBehaviour
@@ -29,6 +29,7 @@ public class exSpriteFontAutoSize : MonoBehaviour
 	public void updateAutoSize()
 	{
 		exSpriteFont font = GetComponent<exSpriteFont>();
+		bool isChange = processedText != null;
 		if (maxWidth > 0)
 		{
 			string[] words = font.text.Replace('\n', ' ').Split(' ');
@@ -50,6 +51,6 @@ public class exSpriteFontAutoSize : MonoBehaviour
 		}
 		linesCount = font.text.Split('\n').Length;
 		processedText = font.text;
-		if (onProcessText != null) onProcessText();
+		if (isChange && onProcessText != null) onProcessText();
 	}
 }

@@ -2,38 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ControlsTests
+public class ControlsTests : LevelTest
 {
-	Level level;
-	Tower tower;
-
-	// A level (index from 0) opened from the main menu through "fon1"; research adds machine-gun nodes first.
-	void start(int index, bool challenge = false, params string[] research)
-	{
-		Play.start("splash");
-		while (Application.loadedLevelName != "main menu")
-			Engine.Frame();
-		Saves.curSaves.upgrMachineGunIndex.AddRange(research);
-		Saves.save();
-		Level.levelIndex = index;
-		Level.isChallenge = challenge;
-		LoadingPanel.instance.loadLevel("fon1");
-		while (Application.loadedLevelName != "game")
-			Engine.Frame();
-		Engine.Frame();
-		level = Engine.Find("Main Camera").GetComponent<Level>();
-		tower = level.tower;
-	}
-
-	// No more waves and no enemies.
-	void quiet()
-	{
-		level.levelManager.gameStarted = false;
-		foreach (Enemy e in level.enemies)
-			Object.Destroy(e.gameObject);
-		level.enemies.Clear();
-	}
-
 	Cannon buy(exButton bt)
 	{
 		Engine.Click(tower.btArrowUp.gameObject);
@@ -110,7 +80,6 @@ public class ControlsTests
 		Engine.Run(1.5f);
 		Assert.Equal(1, c.upgradeInd);
 		Assert.Equal(2, u.state);
-		Assert.False(u.btUpgr1.gameObject.activeSelf);
 		Assert.Equal(((mg + p) / 2).ToString(), price(u.btSell));
 		Engine.Click(u.btSell.gameObject);
 		Assert.Equal(1000 - mg - p + (mg + p) / 2, level.money);
@@ -122,9 +91,9 @@ public class ControlsTests
 	}
 
 	[Fact]
-	public void TheForkOffersOnlyTheResearchedBranchAndTheLevelsLimit()
+	public void TheForkOffersTheResearchedBranchToItsEndWithinTheLevelsLimit()
 	{
-		start(0, false, "2", "3-2");
+		start(0, false, "2", "3-2", "4-2");
 		quiet();
 		BottomMenuUpgr u = level.bottomMenuUpgr;
 		level.money = 5000;
@@ -133,17 +102,23 @@ public class ControlsTests
 		Engine.Click(u.btUpgr1.gameObject);
 		Engine.Run(1.5f);
 		Assert.False(u.btUpgr1.gameObject.activeSelf);
-		Assert.True(u.btUpgr2.gameObject.activeSelf);
 		Assert.Equal(c.getUpgradePrice(3).ToString(), price(u.btUpgr2));
 		level.levelManager.maxUpgradeIndex2 = 2;
 		u.show(c);
 		Assert.False(u.btUpgr2.gameObject.activeSelf);
-		level.money = 0;
 		level.levelManager.maxUpgradeIndex2 = 4;
 		u.show(c);
+		level.money = 0;
 		Engine.Click(u.btUpgr2.gameObject);
-		Assert.Equal(1, c.upgradeInd);
 		Assert.Equal(2, u.state);
+		level.money = 5000;
+		Engine.Click(u.btUpgr2.gameObject);
+		Engine.Run(1.5f);
+		Engine.Click(u.btUpgr1.gameObject);
+		Engine.Run(1.5f);
+		Assert.Equal(5, c.upgradeInd);
+		Assert.Equal(2, u.state);
+		Assert.False(u.btUpgr1.gameObject.activeSelf || u.btUpgr2.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -4,16 +4,20 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GameTests
+// A level opened as the map opens it, for the game and controls tests.
+public class LevelTest
 {
-	Level level;
+	protected Level level;
+	protected Tower tower;
 
-	// A level (index from 0) or challenge opened as the map does: from the main menu through "fon1".
-	void start(int index, bool challenge = false)
+	// A level (index from 0) or challenge from the main menu through "fon1"; research adds machine-gun nodes first.
+	protected void start(int index, bool challenge = false, params string[] research)
 	{
 		Play.start("splash");
 		while (Application.loadedLevelName != "main menu")
 			Engine.Frame();
+		Saves.curSaves.upgrMachineGunIndex.AddRange(research);
+		Saves.save();
 		Level.levelIndex = index;
 		Level.isChallenge = challenge;
 		LoadingPanel.instance.loadLevel("fon1");
@@ -21,17 +25,21 @@ public class GameTests
 			Engine.Frame();
 		Engine.Frame();
 		level = Engine.Find("Main Camera").GetComponent<Level>();
+		tower = level.tower;
 	}
 
 	// No more waves, no enemies: the test makes its own.
-	void quiet()
+	protected void quiet()
 	{
 		level.levelManager.gameStarted = false;
 		foreach (Enemy e in level.enemies)
 			UnityEngine.Object.Destroy(e.gameObject);
 		level.enemies.Clear();
 	}
+}
 
+public class GameTests : LevelTest
+{
 	Enemy spawn(string name, string side = "right")
 	{
 		return level.levelManager.createEnemy(name, side, 0, 0, false);
@@ -39,8 +47,8 @@ public class GameTests
 
 	Cannon place(Type type, int row, int col)
 	{
-		Cannon c = (Cannon)level.InstantiateObject(level.tower.instCannon).AddComponent(type);
-		level.tower.addCannon(row, col, c);
+		Cannon c = (Cannon)level.InstantiateObject(tower.instCannon).AddComponent(type);
+		tower.addCannon(row, col, c);
 		return c;
 	}
 
@@ -62,10 +70,12 @@ public class GameTests
 		Assert.Equal(350f, level.health);
 		Assert.Equal(3, lm.maxFloorsCount);
 		Assert.Equal(315, lm.healthStars3);
-		Assert.Equal(6, level.tower.cells.Count);
+		Assert.Equal(6, tower.cells.Count);
 		Assert.True(level.waveIconLeft.gameObject.activeSelf);
 		Assert.False(level.waveIconRight.gameObject.activeSelf);
 		Assert.Same(level, Achivements.instance.level);
+		Engine.Run(1);
+		Assert.Equal(1, SoundManager.instance.audioSrcSounds.volume);
 	}
 
 	[Fact]
@@ -91,10 +101,10 @@ public class GameTests
 	{
 		LevelChallengeSettings.charges1 = 2;
 		start(1, true);
-		Assert.Equal(3, level.tower.floorsCount);
+		Assert.Equal(3, tower.floorsCount);
 		Assert.Equal(350 * 0.75f, level.health);
 		Assert.Equal(2, level.rashCount1);
-		Cannon c = Assert.Single(level.tower.cannons);
+		Cannon c = Assert.Single(tower.cannons);
 		Assert.IsType<CannonHeavyGun>(c);
 		Assert.Equal(1, c.upgradeInd);
 		Assert.Equal(c.getUpgradePrice(1), c.totalMoney);
@@ -123,13 +133,12 @@ public class GameTests
 		Engine.Run(8);
 		Assert.Equal(-Tower.X_OFFSET + e.radius, e.x);
 		Assert.True(level.health < 350);
-		Transform t = level.tower.transform;
+		Transform t = tower.transform;
 		Assert.Contains(Enumerable.Range(0, t.childCount), i => t.GetChild(i).name.StartsWith("ricoshet1Small"));
-		int money = level.money, count = Saves.curSaves.enemiesCount, crits = Saves.curSaves.enemiesCountCrit;
-		e.hit(1000, true, 0);
+		int money = level.money, count = Saves.curSaves.enemiesCount;
+		e.hit(1000, false, 0);
 		Assert.Equal(money + e.money, level.money);
 		Assert.Equal(count + 1, Saves.curSaves.enemiesCount);
-		Assert.Equal(crits + 1, Saves.curSaves.enemiesCountCrit);
 		Assert.Empty(level.enemies);
 	}
 
@@ -151,21 +160,25 @@ public class GameTests
 		Assert.True(u.x < f.x + 1 && u.x > 165);
 	}
 
+	// Every shot a crit: the lightning's sets critShock, the others' critFire, and their achievements fire.
 	[Theory]
-	[InlineData(typeof(CannonMachineGun))]
-	[InlineData(typeof(CannonHeavyGun))]
-	[InlineData(typeof(CannonElectroGun))]
-	[InlineData(typeof(CannonSawGun))]
-	public void EachCannonFiresAndKills(Type type)
+	[InlineData(typeof(CannonMachineGun), false)]
+	[InlineData(typeof(CannonHeavyGun), false)]
+	[InlineData(typeof(CannonElectroGun), true)]
+	[InlineData(typeof(CannonSawGun), false)]
+	public void EachCannonFiresAndKills(Type type, bool shock)
 	{
 		start(0);
 		quiet();
-		place(type, 1, 2);
+		place(type, 1, 2).modifers = new System.Collections.Hashtable { { "critical", 1f } };
 		Enemy e = spawn("tank1");
-		int money = level.money;
+		int money = level.money, crits = Saves.curSaves.enemiesCountCrit;
 		runWhile(() => e.alive, 40);
 		Assert.False(e.alive);
 		Assert.Equal(money + e.money, level.money);
+		Assert.Equal(crits + 1, Saves.curSaves.enemiesCountCrit);
+		Assert.Equal(shock, Achivements.critShock);
+		Assert.True(Saves.curSaves.achivGetted[shock ? 12 : 11]);
 	}
 
 	[Fact]
@@ -195,24 +208,26 @@ public class GameTests
 	}
 
 	[Fact]
-	public void TowerInPlayBreaksGrowsAndCountsItsPipes()
+	public void TowerInPlayGlowsBreaksGrowsAndCountsItsPipes()
 	{
 		start(0);
 		quiet();
-		Tower t = level.tower;
-		Assert.Equal((360 - DateTime.Now.Minute / 59f * 360) % 360, t.arrow_minute.localRotation.eulerAngles.z, 1);
-		level.health = 200;
+		Assert.Equal((360 - DateTime.Now.Minute / 59f * 360) % 360, tower.arrow_minute.localRotation.eulerAngles.z, 1);
+		Assert.False(tower.healthGlow.activeSelf);
+		level.health = 80;
 		Engine.Run(0.5f);
-		Assert.Equal(5, t.floors.Sum(f => f.Find("mid").GetComponent<MovieClip>().currentFrame - 1));
+		Assert.True(tower.healthGlow.activeSelf);
+		Assert.False(tower.cornerLeftGlow.activeSelf);
+		Assert.Equal(8, tower.floors.Sum(f => f.Find("mid").GetComponent<MovieClip>().currentFrame - 1));
 		for (int i = 1; i <= 5; i++)
-			Engine.Click(t.transform.Find("tb" + i).gameObject);
+			Engine.Click(tower.transform.Find("tb" + i).gameObject);
 		Assert.True(Achivements.clearAllPipes);
 		place(typeof(CannonMachineGun), 1, 0);
 		place(typeof(CannonMachineGun), 1, 2);
 		place(typeof(CannonSawGun), 2, 0);
 		place(typeof(CannonHeavyGun), 0, 1);
-		Assert.Equal(3, t.floorsCount);
-		Assert.True(t.floors[2].gameObject.activeSelf);
+		Assert.Equal(3, tower.floorsCount);
+		Assert.True(tower.floors[2].gameObject.activeSelf);
 	}
 
 	[Fact]

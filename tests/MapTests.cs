@@ -2,12 +2,17 @@ using System;
 using UnityEngine;
 using Xunit;
 
-public class MapTests
+public class MapTests : IDisposable
 {
+	// The flags the briefing and the popup tests set would earn their achievements in any later menu.
+	public void Dispose()
+	{
+		Achivements.readBreafing = Achivements.openDG = false;
+	}
+
 	// Splash, then the main menu again with the profile as setup leaves it.
 	static MainMenu menu(Action<SavesProfile> setup = null)
 	{
-		Achivements.readBreafing = Achivements.openDG = false;
 		Play.start("splash");
 		for (int i = 0; i < 600 && Application.loadedLevelName != "main menu"; i++)
 			Engine.Frame();

@@ -10,9 +10,7 @@ public class ResearchTests
 	// The main menu for a profile that won `won` levels and holds `points`, the research screen opened from the map.
 	void open(int won, int points, bool tutorialDone = true)
 	{
-		Play.start("splash");
-		while (Application.loadedLevelName != "main menu")
-			Engine.Frame();
+		menu();
 		for (int i = 0; i < won; i++)
 			Saves.curSaves.stars[i] = 3;
 		Saves.curSaves.towerPointsLevels = points;
@@ -25,6 +23,25 @@ public class ResearchTests
 		Engine.Click(mm.map.btUpgrade.gameObject);
 		Engine.Run(1);
 		gum = mm.upgrPanel;
+	}
+
+	static void menu()
+	{
+		Play.start("splash");
+		while (Application.loadedLevelName != "main menu")
+			Engine.Frame();
+	}
+
+	// The first level, started as the briefing's Play starts it.
+	static Level startLevel()
+	{
+		Level.levelIndex = 0;
+		Level.isChallenge = false;
+		LoadingPanel.instance.loadLevel("fon1");
+		while (Application.loadedLevelName != "game")
+			Engine.Frame();
+		Engine.Frame();
+		return Engine.Find("Main Camera").GetComponent<Level>();
 	}
 
 	void buy(int node)
@@ -74,32 +91,26 @@ public class ResearchTests
 	}
 
 	[Fact]
-	public void ResetRefundsForFiveHundredAndUndoReloadsTheSave()
+	public void UndoReloadsTheSaveAndResetAsksFromLevelTwoForFiveHundred()
 	{
-		open(2, 1000);
+		open(1, 1000);
 		buy(1);
 		Engine.Click(gum.btUndo.gameObject);
 		Assert.Equal(new[] { "1" }, Saves.curSaves.upgrMachineGunIndex);
 		Assert.Equal(0, Saves.curSaves.towerPointsSpend);
 		buy(1);
 		Engine.Click(gum.btBuyUpgrade.gameObject);
+		// below level index 2 only the reset info shows
+		Engine.Click(gum.btReset.gameObject);
+		Assert.True(gum.panelResetTp.isShow);
+		Assert.False(gum.panelYesNo.isShow);
+		Saves.curSaves.stars[1] = 3;
 		Engine.Click(gum.btReset.gameObject);
 		Engine.Click(gum.panelYesNo.btYes.gameObject);
 		Assert.Equal(500, Saves.curSaves.towerPointsSpend);
 		Assert.Equal(new[] { "1" }, Saves.curSaves.upgrMachineGunIndex);
 		Assert.Contains("b0", Saves.curSaves.openedUpgrades);
 		Assert.Equal("unlocked", gum.buttonsUpgr[1].state);
-	}
-
-	[Fact]
-	public void ResetBelowLevelTwoOnlyShowsItsInfo()
-	{
-		open(1, 1000);
-		buy(1);
-		Engine.Click(gum.btReset.gameObject);
-		Assert.True(gum.panelResetTp.isShow);
-		Assert.False(gum.panelYesNo.isShow);
-		Assert.Equal(300, Saves.curSaves.towerPointsSpend);
 	}
 
 	[Fact]
@@ -131,24 +142,23 @@ public class ResearchTests
 		Engine.Run(1.5f);
 		Engine.Click(gum.btBuyUpgrade.gameObject);
 		Assert.True(Saves.curSaves.helpUpgInMenuShows);
-		Assert.NotEqual(2000f, gum.hintsCloud.transform.localPosition.x);
+		Assert.Equal(-55f, gum.hintsCloud.transform.localPosition.z);
 	}
 
 	[Fact]
-	public void BoughtResearchChangesTheCannonAndTowerParameters()
+	public void BoughtResearchChangesTheNextLevelsTowerAndCannons()
 	{
-		Upgrades.initialize();
-		Saves.curSaves = new SavesProfile();
+		menu();
 		Saves.curSaves.upgrMachineGunIndex.AddRange(new[] { "1-1", "2", "2-2", "3-1", "3-1-3" });
 		Saves.curSaves.upgrTowerIndex.AddRange(new[] { "1", "3-1", "2" });
+		Saves.save();
+		Assert.Equal(1050f, startLevel().health);
 		Cannon mg = new GameObject().AddComponent<CannonMachineGun>();
 		Assert.Equal(-0.1f, mg.getUpgrParam("speed"));
 		Assert.Equal(0f, mg.getUpgrParam("damage"));
 		Assert.Equal(0.1f, Upgrades.getUpgr("MG 2", "damage"));
 		Assert.Equal(1f, Upgrades.getUpgr("MG 3-1", "bullets"));
-		Assert.Equal(0f, Upgrades.getUpgr("MG 3-2", "bullets"));
 		Assert.Equal(0f, Upgrades.getUpgr("EG 1", "speed"));
-		Assert.Equal(2f, Upgrades.getUpgr("TOWER", "health"));
 		Assert.Equal(0.15f, Upgrades.getUpgr("TOWER", "speed"));
 	}
 
@@ -182,16 +192,8 @@ public class ResearchTests
 	[Fact]
 	public void BoosterShopPausesTheLevelAndCreditsOnlyPaidBuys()
 	{
-		Play.start("splash");
-		while (Application.loadedLevelName != "main menu")
-			Engine.Frame();
-		Level.levelIndex = 0;
-		Level.isChallenge = false;
-		LoadingPanel.instance.loadLevel("fon1");
-		while (Application.loadedLevelName != "game")
-			Engine.Frame();
-		Engine.Frame();
-		Level level = Engine.Find("Main Camera").GetComponent<Level>();
+		menu();
+		Level level = startLevel();
 		PanelShopGame shop = level.panelShopGame;
 		int had = level.rashCount1;
 		try

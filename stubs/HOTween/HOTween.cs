@@ -71,7 +71,6 @@ namespace Holoville.HOTween
 		static object lerp(object a, object b, float t)
 		{
 			if (b is Vector3) { Vector3 v = (Vector3)a; return v + ((Vector3)b - v) * t; }
-			if (b is Vector2) { Vector2 v = (Vector2)a; return v + ((Vector2)b - v) * t; }
 			if (b is Color) { Color c = (Color)a, d = (Color)b; return new Color(c.r + (d.r - c.r) * t, c.g + (d.g - c.g) * t, c.b + (d.b - c.b) * t, c.a + (d.a - c.a) * t); }
 			if (b is int) return (int)Math.Round((int)a + ((int)b - (int)a) * t);
 			float f = Convert.ToSingle(a);

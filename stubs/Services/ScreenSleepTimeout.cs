@@ -1,10 +1,7 @@
-// Stands in for the Android screen-sleep plugin: records the timeout asked for.
+// Stands in for the Android screen-sleep plugin: there is no screen to keep awake, so it does nothing.
 public static class ScreenSleepTimeout
 {
-	public static float sleepTimeout;
-
 	public static void setSleepTimeout(float seconds, bool enabled)
 	{
-		sleepTimeout = seconds;
 	}
 }

@@ -65,14 +65,10 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one, center;
 	}
 
-	// Plays for `duration` seconds of game time.
 	public class ParticleSystem : Component
 	{
 		public float duration = 1f;
-		float end = -1;
-		public void Play() { end = Time.time + duration; }
-		public void Stop() { end = -1; }
-		public bool isPlaying { get { return Time.time < end; } }
+		public void Play() { }
 	}
 
 	// Its clip plays for one second of game time.
@@ -88,28 +84,24 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
-	public class RenderTexture : Texture
+	public class RenderTexture : Object
 	{
 		public static RenderTexture active;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) { }
 	}
 
 	public enum TextureFormat { RGB24 }
 
 	// Blank pixels; EncodeToPNG writes a real PNG of them.
-	public class Texture2D : Texture
+	public class Texture2D : Object
 	{
+		int width, height;
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 

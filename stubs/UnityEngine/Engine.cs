@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -72,12 +71,22 @@ namespace UnityEngine
 			for (int i = Mathf.RoundToInt(seconds * 60); i > 0; i--) Frame();
 		}
 
+		// The object last clicked: the pointer stays over it until the next click or mouse command.
+		static GameObject hovered;
+
 		public static void Click(GameObject go)
 		{
+			if (hovered != go) exit();
+			hovered = go;
 			foreach (Component c in go.comps.ToArray()) click(c, "OnMouseDown");
 			Frame();
 			foreach (Component c in go.comps.ToArray()) { click(c, "OnMouseUp"); click(c, "OnMouseUpAsButton"); }
 			Frame();
+		}
+		static void exit()
+		{
+			if (hovered) foreach (Component c in hovered.comps.ToArray()) click(c, "OnMouseExit");
+			hovered = null;
 		}
 		static void click(Component c, string m)
 		{
@@ -86,12 +95,43 @@ namespace UnityEngine
 
 		public static void Mouse(float x, float y, string action)
 		{
+			exit();
 			Camera cam = Camera.main;
 			Input.mousePosition = cam ? cam.WorldToScreenPoint(new Vector3(x, y, 0)) : new Vector3(x, y, 0);
 			if (action == "down") Input.mouseDown = Input.mouseHeld = true;
 			else if (action == "up") { Input.mouseHeld = false; Input.mouseUp = true; }
+			// On a phone the pointer is the first finger.
+			bool phone = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+			if (phone && action != "up")
+				Input.touches = touches(new Vector3[] { Input.mousePosition });
 			Frame();
 			Input.mouseDown = Input.mouseUp = false;
+			if (phone && action == "up")
+				Input.touches = new Touch[0];
+		}
+
+		// Fingers held at these world points for one frame (none: all lifted).
+		public static void Fingers(params Vector3[] points)
+		{
+			exit();
+			Camera cam = Camera.main;
+			Input.touches = touches(Array.ConvertAll(points, p => cam ? cam.WorldToScreenPoint(p) : p));
+			Frame();
+		}
+
+		static Touch[] touches(Vector3[] screen)
+		{
+			Touch[] t = new Touch[screen.Length];
+			for (int i = 0; i < t.Length; i++)
+			{
+				t[i].position = new Vector2(screen[i].x, screen[i].y);
+				if (i < Input.touches.Length)
+				{
+					t[i].phase = TouchPhase.Moved;
+					t[i].deltaPosition = t[i].position - Input.touches[i].position;
+				}
+			}
+			return t;
 		}
 
 		public static void Key(KeyCode key)
@@ -267,7 +307,7 @@ namespace UnityEngine
 	}
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone;
+		internal bool isDone;
 	}
 	public class Coroutine : YieldInstruction
 	{
@@ -286,13 +326,13 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time;
-		public static int frameCount;
+		internal static int frameCount;
 		internal static float levelStart;
 		public static float deltaTime { get { return 1f / 60; } }
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 	public struct Touch
 	{
 		public Vector2 position, deltaPosition;
@@ -301,10 +341,8 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Minus,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow
+		Escape, Minus, K,
+		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
 	}
 
 	public static class Input
@@ -318,7 +356,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) { return b == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouseUp; }
-		public static bool GetKey(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKeyDown(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k); }
 		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
@@ -328,7 +365,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform = Enum.TryParse(Environment.GetEnvironmentVariable("PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.WindowsEditor;
+		public static RuntimePlatform platform = Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.WindowsEditor;
 		public static int targetFrameRate;
 		public static string loadedLevelName = "";
 		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
@@ -357,27 +394,25 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
 	public static class PlayerPrefs
 	{
 		static string file = Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "game.playerprefs";
-		static Dictionary<string, object> prefs;
+		static Dictionary<string, string> prefs;
 		static bool dirty;
 
-		static Dictionary<string, object> all
+		static Dictionary<string, string> all
 		{
 			get
 			{
 				if (prefs != null) return prefs;
-				prefs = new Dictionary<string, object>();
+				prefs = new Dictionary<string, string>();
 				if (file != null && File.Exists(file))
 					foreach (string line in File.ReadAllLines(file))
 					{
 						string[] p = line.Split('\t');
-						string v = Uri.UnescapeDataString(p[2]);
-						prefs[Uri.UnescapeDataString(p[0])] = p[1] == "i" ? int.Parse(v) : p[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+						prefs[Uri.UnescapeDataString(p[0])] = Uri.UnescapeDataString(p[1]);
 					}
 				return prefs;
 			}
@@ -387,24 +422,11 @@ namespace UnityEngine
 			file = null;
 			prefs = null;
 		}
-		static void set(string key, object value)
+
+		public static string GetString(string key, string defaultValue = "") { return all.TryGetValue(key, out string v) ? v : defaultValue; }
+		public static void SetString(string key, string value)
 		{
 			all[key] = value;
-			dirty = true;
-		}
-		static T get<T>(string key, T value) { return all.TryGetValue(key, out object v) && v is T t ? t : value; }
-
-		public static int GetInt(string key, int defaultValue = 0) { return get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return get(key, defaultValue); }
-		public static void SetInt(string key, int value) { set(key, value); }
-		public static void SetFloat(string key, float value) { set(key, value); }
-		public static void SetString(string key, string value) { set(key, value); }
-		public static bool HasKey(string key) { return all.ContainsKey(key); }
-		public static void DeleteKey(string key) { dirty |= all.Remove(key); }
-		public static void DeleteAll()
-		{
-			all.Clear();
 			dirty = true;
 		}
 		public static void Save()
@@ -416,15 +438,14 @@ namespace UnityEngine
 		{
 			if (!dirty || file == null) return;
 			dirty = false;
-			File.WriteAllLines(file, all.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
-				+ Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
+			File.WriteAllLines(file, all.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value)));
 		}
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public TextAsset(string text) { this.text = text; }
+		internal TextAsset(string text) { this.text = text; }
 	}
 
 	public static class Resources

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Object ob && this == ob; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object o, float t = 0f) { if (o) Engine.destroyLater(o, t); }
 		public static void DestroyImmediate(Object o) { if (o) Engine.kill(o); }
@@ -28,7 +27,7 @@ namespace UnityEngine
 			if (g) g.keep = true;
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static Object Instantiate(Object original)
+		static Object Instantiate(Object original)
 		{
 			GameObject g = original is Component c ? c.gameObject : original as GameObject;
 			if (g == null) return (Object)original.MemberwiseClone();
@@ -117,11 +116,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
-			{
-				GameObject g = Engine.Find(name.TrimStart('/'));
-				return g && g.activeInHierarchy ? g : null;
-			}
 			foreach (GameObject g in Engine.objects) if (g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}

@@ -108,9 +108,8 @@ public class exSpriteAnimClip
 
 public class exSpriteAnimation : MonoBehaviour
 {
-	public exSpriteAnimClip defaultAnimation = new exSpriteAnimClip();
-	public bool isPlaying = true;
-	public int frame;
+	exSpriteAnimClip defaultAnimation = new exSpriteAnimClip();
+	bool isPlaying = true;
 
 	public exSpriteAnimClip GetCurrentAnimation()
 	{
@@ -120,7 +119,6 @@ public class exSpriteAnimation : MonoBehaviour
 	public void PlayDefault()
 	{
 		isPlaying = true;
-		frame = 0;
 	}
 
 	public void Stop()
@@ -130,7 +128,6 @@ public class exSpriteAnimation : MonoBehaviour
 
 	public void SetFrame(string name, int index)
 	{
-		frame = index;
 	}
 }
 
