@@ -7,7 +7,7 @@ using Xunit;
 public class FindAllCharactersTest
 {
 	[Fact]
-	public void executeListsTheTableCharactersOnce()
+	public void ExecuteListsTheTableCharactersOnce()
 	{
 		Play.start("splash");
 		FindAllCharactersDebugScript script = Engine.Find("FindAllCharacters").GetComponent<FindAllCharactersDebugScript>();

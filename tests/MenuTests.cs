@@ -36,7 +36,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void startKeepsTheSingletonsAndAsksConsentUntilAccepted()
+	public void StartKeepsTheSingletonsAndAsksConsentUntilAccepted()
 	{
 		// level 12 was played last, and no challenge has its index
 		Level.levelIndex = Utilites.TOTAL_LEVELS_CHALLENGE;
@@ -59,7 +59,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void panelsOpenCloseAndBackFollowsTheState()
+	public void PanelsOpenCloseAndBackFollowsTheState()
 	{
 		start();
 		click("containerBottom/btPlay");
@@ -100,7 +100,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void languagePanelRelabelsWithTheLanguagesFonts()
+	public void LanguagePanelRelabelsWithTheLanguagesFonts()
 	{
 		try
 		{
@@ -139,7 +139,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void signInWaitsFiveSecondsAndTheErrorPanelReturnsToMenu()
+	public void SignInWaitsFiveSecondsAndTheErrorPanelReturnsToMenu()
 	{
 		start();
 		click("btGPAchivementsSignIn");
@@ -164,7 +164,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void debugObjectsClearTheSaveAndOpenCongratulations()
+	public void DebugObjectsClearTheSaveAndOpenCongratulations()
 	{
 		start();
 		Saves.curSaves.stars[0] = 3;
@@ -184,7 +184,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void loadingPanelShowsTheLeastShownHintAndFadesAround()
+	public void LoadingPanelShowsTheLeastShownHintAndFadesAround()
 	{
 		start();
 		LoadingPanel panel = LoadingPanel.instance;
@@ -206,7 +206,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void savesKeepTheProfileAndComputeTheFigures()
+	public void SavesKeepTheProfileAndComputeTheFigures()
 	{
 		Engine.Reset();
 		Saves.load();
@@ -239,7 +239,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void keyKWritesTheDevicesScreenshot()
+	public void KeyKWritesTheDevicesScreenshot()
 	{
 		start();
 		string file = "c:/Screenshots/SteampunkTower_Android_";
