@@ -13,10 +13,10 @@ public class BottomMenu : MonoBehaviour
 
 	void Start()
 	{
-		btMachineGun.onClick += HandlebtMachineGunonClick;
-		btHeavyGun.onClick += HandlebtHeavyGunonClick;
-		btLightning.onClick += HandlebtLightningonClick;
-		btSaws.onClick += HandlebtSawsonClick;
+		btMachineGun.onClick += HandleBtMachineGunonClick;
+		btHeavyGun.onClick += HandleBtHeavyGunonClick;
+		btLightning.onClick += HandleBtLightningonClick;
+		btSaws.onClick += HandleBtSawsonClick;
 		hideAll();
 	}
 
@@ -54,22 +54,22 @@ public class BottomMenu : MonoBehaviour
 		btSaws.gameObject.SetActive(false);
 	}
 
-	void HandlebtMachineGunonClick(object sender, EventArgs e)
+	void HandleBtMachineGunonClick(object sender, EventArgs e)
 	{
 		buy<CannonMachineGun>(CannonMachineGun.price);
 	}
 
-	void HandlebtHeavyGunonClick(object sender, EventArgs e)
+	void HandleBtHeavyGunonClick(object sender, EventArgs e)
 	{
 		buy<CannonHeavyGun>(CannonHeavyGun.price);
 	}
 
-	void HandlebtLightningonClick(object sender, EventArgs e)
+	void HandleBtLightningonClick(object sender, EventArgs e)
 	{
 		buy<CannonElectroGun>(CannonElectroGun.price);
 	}
 
-	void HandlebtSawsonClick(object sender, EventArgs e)
+	void HandleBtSawsonClick(object sender, EventArgs e)
 	{
 		buy<CannonSawGun>(CannonSawGun.price);
 	}

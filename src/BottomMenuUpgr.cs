@@ -16,9 +16,9 @@ public class BottomMenuUpgr : MonoBehaviour
 
 	void Start()
 	{
-		btUpgr1.onClick += HandlebtUpgr1onClick;
-		btUpgr2.onClick += HandlebtUpgr2onClick;
-		btSell.onClick += HandlebtSellonClick;
+		btUpgr1.onClick += HandleBtUpgr1onClick;
+		btUpgr2.onClick += HandleBtUpgr2onClick;
+		btSell.onClick += HandleBtSellonClick;
 		hideAll();
 	}
 
@@ -72,12 +72,12 @@ public class BottomMenuUpgr : MonoBehaviour
 		btSell.gameObject.SetActive(false);
 	}
 
-	void HandlebtUpgr1onClick(object sender, EventArgs e)
+	void HandleBtUpgr1onClick(object sender, EventArgs e)
 	{
 		upgrade(upgr1);
 	}
 
-	void HandlebtUpgr2onClick(object sender, EventArgs e)
+	void HandleBtUpgr2onClick(object sender, EventArgs e)
 	{
 		upgrade(upgr2);
 	}
@@ -92,7 +92,7 @@ public class BottomMenuUpgr : MonoBehaviour
 		level.tower.upgradeCannon(cannon, ind);
 	}
 
-	void HandlebtSellonClick(object sender, EventArgs e)
+	void HandleBtSellonClick(object sender, EventArgs e)
 	{
 		level.money += cannon.totalMoney / 2;
 		hideAll();
