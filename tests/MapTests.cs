@@ -56,6 +56,7 @@ public class MapTests : IDisposable
 
 		Engine.Click(mm.map.btUpgrade.gameObject);
 		Assert.Equal(MainMenuState.SHOP, mm.state);
+		Assert.True(mm.upgrPanel.isShow);
 		Engine.Click(mm.upgrPanel.btDone.gameObject);
 		Engine.Run(1);
 		Engine.Click(mm.map.btEnc.gameObject);
