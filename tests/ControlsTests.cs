@@ -235,6 +235,7 @@ public class ControlsTests : LevelTest
 		lm.createEnemy("tank1", "left", 0, 0, false);
 		Engine.Run(10.5f);
 		Assert.Equal("Light Tank", panel.txtName.text);
+		Engine.Run(0.3f);
 		Assert.Equal(1, panel.txtName.topColor.a);
 		Assert.Equal("150", panel.txt1.text);
 		Engine.Run(10.5f);
