@@ -23,12 +23,19 @@ public static class MapBuilder
 		rc.bgName = Scenes.add<MouseInteractive>("bgName", rc.transform).transform;
 		PanelMaxStoreys ms = rc.panelMaxStoreys = Scenes.add<PanelMaxStoreys>("panelMaxStoreys", rc.transform);
 		map.txtStoreysCount = ms.txtStoreysCount = Scenes.add<exSpriteFont>("txtStoreysCount", ms.transform);
-		PanelEnc enc = map.panelEnc = Scenes.add<PanelEnc>("panelEnc", t);
+		// The camera moves onto these two pages, so they stand at the scene's root, not under it.
+		PanelEnc enc = map.panelEnc = Scenes.add<PanelEnc>("panelEnc");
 		enc.transform.localPosition = new Vector3(0, -3000, 0);
 		PanelEncContainerCannons cannons = Scenes.add<PanelEncContainerCannons>("containerCannons", enc.transform);
 		enc.containerCannons = cannons.transform;
-		PanelAchievements ach = map.panelAchievements = Scenes.add<PanelAchievements>("panelAchievements", t);
+		PanelAchievements ach = map.panelAchievements = Scenes.add<PanelAchievements>("panelAchievements");
 		ach.transform.localPosition = new Vector3(0, 3000, 0);
+		ach.slideLimitYTop = Scenes.obj("slideLimitYTop", ach.transform).transform;
+		ach.slideLimitYTop.localPosition = new Vector3(0, 250, 0);
+		ach.slideLimitYBottom = Scenes.obj("slideLimitYBottom", ach.transform).transform;
+		ach.slideLimitYBottom.localPosition = new Vector3(0, -250, 0);
+		ach.matGray = new Material { name = "matGray" };
+		ach.matNormal = new Material { name = "matNormal" };
 		foreach (Component c in new Component[] { map.help, ms, rc, cannons, enc, ach, map })
 			Scenes.fill(c);
 		PanelBriefing br = map.panelBriefing;
@@ -43,6 +50,8 @@ public static class MapBuilder
 		foreach (exSpriteFont f in new exSpriteFont[] { rc.txtRank, ms.txtMaxStoreys, br.txtLord, ch.txtLevel })
 			f.gameObject.AddComponent<exSpriteFontAutoSize>();
 		map.panelRanks.xml = Scenes.text("ranks");
+		ms.txtMaxStoreys.gameObject.AddComponent<UILocalize>().key = "Max_Storeys";
+		map.panelRanks.textAddStorey.gameObject.AddComponent<UILocalize>().key = "Add_Storey";
 		Scenes.add<ParticleSystem>("part_ach", br.starAch.transform);
 		GameObject item = Scenes.add<exSprite>("intelligence", br.transform).gameObject;
 		Scenes.add<exSpriteFontAutoSize>("txt", item.transform).gameObject.AddComponent<UILocalize>();

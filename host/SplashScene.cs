@@ -35,6 +35,7 @@ public static class SplashScene
 		ach.txtName = MainMenuScene.label("txtName", ach.container, "").GetComponent<exSpriteFont>();
 		ach.txtDescription = MainMenuScene.label("txtDescription", ach.container, "").GetComponent<exSpriteFont>();
 		ach.txtDescription.gameObject.AddComponent<exSpriteFontAutoSize>();
+		ach.icon = Scenes.add<exSprite>("icon", ach.container);
 		ach.achPartsPrefab = Scenes.add<ParticleSystem>("achPartsPrefab", ach.transform).gameObject;
 		Scenes.fill(ach);
 		// The level is the game scene's; the splash has none.

@@ -207,6 +207,7 @@ public class MapTests : IDisposable
 		Engine.Run(1);
 		Assert.Equal(MainMenuState.ACHIEVEMENTS, mm.state);
 		PanelAchievements pa = mm.map.panelAchievements;
+		Assert.Equal(pa.transform.position, mm.transform.position);
 		Assert.Equal("2/24", pa.txtCount.text);
 		Transform ach1 = pa.buttons.Find("ach1"), ach2 = pa.buttons.Find("ach2");
 		Assert.Equal("Ach_Earned1", ach1.Find("txtDescription").GetComponent<UILocalize>().key);
