@@ -96,12 +96,12 @@ public static class Program
 		foreach (Component c in g.GetComponents<Component>())
 		{
 			s += "\n  " + c.GetType().Name;
-			foreach (string m in new[] { "text", "spriteName" })
+			foreach (string m in new[] { "text", "spriteName", "material" })
 			{
 				Type t = c.GetType();
 				object v = t.GetField(m) != null ? t.GetField(m).GetValue(c) : t.GetProperty(m) != null ? t.GetProperty(m).GetValue(c) : null;
-				if (v is string)
-					s += " " + m + "=\"" + v + "\"";
+				if (v is string || v is Material)
+					s += " " + m + "=\"" + (v is Material ? ((Material)v).name : v) + "\"";
 			}
 		}
 		List<string> children = new List<string>();
