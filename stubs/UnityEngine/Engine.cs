@@ -108,6 +108,7 @@ namespace UnityEngine
 			Input.mouseDown = Input.mouseUp = false;
 			if (phone && action == "up")
 				Input.touches = new Touch[0];
+			still();
 		}
 
 		// Fingers held at these world points for one frame (none: all lifted).
@@ -116,7 +117,16 @@ namespace UnityEngine
 			exit();
 			Camera cam = Camera.main;
 			Input.touches = touches(Array.ConvertAll(points, p => cam ? cam.WorldToScreenPoint(p) : p));
+			// The pointer follows the first finger, as Unity simulates the mouse with touches.
+			if (points.Length > 0) Input.mousePosition = new Vector3(Input.touches[0].position.x, Input.touches[0].position.y, 0);
 			Frame();
+			still();
+		}
+
+		// Until the next command the fingers are held still.
+		static void still()
+		{
+			for (int i = 0; i < Input.touches.Length; i++) { Input.touches[i].phase = TouchPhase.Stationary; Input.touches[i].deltaPosition = new Vector2(); }
 		}
 
 		static Touch[] touches(Vector3[] screen)
@@ -332,7 +342,7 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 	}
 
-	public enum TouchPhase { Began, Moved }
+	public enum TouchPhase { Began, Moved, Stationary }
 	public struct Touch
 	{
 		public Vector2 position, deltaPosition;
