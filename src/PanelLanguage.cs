@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A button per language, each named as Languages names it. Choosing one switches the fonts and
-/// the language and relabels every label of the menu; the menu waits under it (ANIMATION).
+/// the language, which relabels every label; the menu waits under it (ANIMATION).
 /// </summary>
 public class PanelLanguage : SlidingPanel
 {
@@ -34,16 +34,6 @@ public class PanelLanguage : SlidingPanel
 		string language = (sender as exButton).name;
 		Languages.instance.updateLanguages(language);
 		Localization.language = language;
-		relabel(mainMenu.transform.root);
 		hide(sender, e);
-	}
-
-	static void relabel(Transform t)
-	{
-		UILocalize label = t.GetComponent<UILocalize>();
-		if (label != null)
-			label.OnLocalize();
-		for (int i = 0; i < t.childCount; i++)
-			relabel(t.GetChild(i));
 	}
 }

@@ -102,40 +102,34 @@ public class MenuTests
 	[Fact]
 	public void LanguagePanelRelabelsWithTheLanguagesFonts()
 	{
-		try
-		{
-			start();
-			exSpriteFont play = mm.btPlay.GetComponent<exSpriteFont>();
-			Assert.Equal(Localization.Get("Play"), play.text);
-			click("btLang");
-			click("panelLanguage/Russian");
-			Assert.Equal("Russian", Localization.language);
-			Assert.Equal("mouse Russian", play.fontInfo.name);
-			Assert.Equal(Localization.Get("Play"), play.text);
-			Assert.Equal(MainMenuState.MENU, mm.state);
+		start();
+		exSpriteFont play = mm.btPlay.GetComponent<exSpriteFont>();
+		Assert.Equal("Play", play.text);
+		// level 13 was played last: the hidden challenge panel relabels without reading a challenge
+		Level.levelIndex = 12;
+		Assert.DoesNotContain("Exception", console(() => { click("btLang"); click("panelLanguage/Russian"); }));
+		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
+		Assert.Equal("mouse Russian", play.fontInfo.name);
+		Assert.Equal("Играть", play.text);
+		Assert.Equal(MainMenuState.MENU, mm.state);
 
-			click("btLang");
-			click("panelLanguage/Simplified Chinese");
-			UILocalize label = play.GetComponent<UILocalize>();
-			Assert.False(play.enabled);
-			Assert.Equal(play.text, label.text_mesh_pro.text_mesh.text);
+		click("btLang");
+		click("panelLanguage/Simplified Chinese");
+		UILocalize label = play.GetComponent<UILocalize>();
+		Assert.False(play.enabled);
+		Assert.Equal(play.text, label.text_mesh_pro.text_mesh.text);
 
-			// The editor keys switch language and fonts; labels take them when relabelled.
-			Engine.Key(KeyCode.Alpha1);
-			Assert.Equal("English", Localization.language);
-			label.textLeft = "<";
-			label.textRight = ">";
-			label.replaceForXXX = "7";
-			label.ForceUpperCase = true;
-			label.SetKey("Level_XXX");
-			Assert.Equal(("<" + Localization.Get("Level_XXX") + ">").Replace("XXX", "7").ToUpper(), play.text);
-			Assert.Equal("mouse English", play.fontInfo.name);
-			Assert.True(play.enabled);
-		}
-		finally
-		{
-			Localization.language = "English";
-		}
+		// The editor keys switch language and fonts, and every label takes them at once.
+		Engine.Key(KeyCode.Alpha1);
+		Assert.Equal("Play", play.text);
+		Assert.Equal("mouse English", play.fontInfo.name);
+		Assert.True(play.enabled);
+		label.textLeft = "<";
+		label.textRight = ">";
+		label.replaceForXXX = "7";
+		label.ForceUpperCase = true;
+		label.SetKey("Level_XXX");
+		Assert.Equal(("<" + Localization.Get("Level_XXX") + ">").Replace("XXX", "7").ToUpper(), play.text);
 	}
 
 	[Fact]

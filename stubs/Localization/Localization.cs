@@ -1,11 +1,21 @@
-// Stands in for the NGUI-style Localization: reads Resources/Localization (CSV, first row KEY,English,...).
+// Stands in for the NGUI-style Localization: reads Resources/Localization (CSV, first row KEY,English,...);
+// the language is kept in PlayerPrefs "Language" and setting it sends OnLocalize to every loaded object.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
 public static class Localization
 {
-	public static string language = "English";
+	public static string language
+	{
+		get { return PlayerPrefs.GetString("Language", "English"); }
+		set
+		{
+			PlayerPrefs.SetString("Language", value);
+			foreach (GameObject g in Engine.objects.ToArray())
+				g.SendMessage("OnLocalize");
+		}
+	}
 	static Dictionary<string, List<string>> table;
 	static List<string> header;
 
