@@ -40,6 +40,8 @@ public static class MapBuilder
 			f.gameObject.AddComponent<UILocalize>();
 		br.txtCurLevel.GetComponent<UILocalize>().key = "Level_XXX";
 		map.panelRanks.congrText.GetComponent<UILocalize>().key = "New_Rank_XXX";
+		ch.txtLevel.GetComponent<UILocalize>().key = "Challenge_XXX";
+		ch.txtCharges.GetComponent<UILocalize>().key = "Charges";
 		foreach (exSpriteFont f in new exSpriteFont[] { rc.txtRank, ms.txtMaxStoreys, br.txtLord, ch.txtLevel })
 			f.gameObject.AddComponent<exSpriteFontAutoSize>();
 		map.panelRanks.xml = Scenes.text("ranks");

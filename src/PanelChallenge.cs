@@ -94,9 +94,11 @@ public class PanelChallenge : MonoBehaviour {
 
     /// <summary>
     /// Also runs through the level title's text callback set in Start, so the localized texts are
-    /// rebuilt again when the text is processed.
+    /// rebuilt again when the text is processed while the panel is shown.
     /// </summary>
     void InitializeGUI() {
+        if (state == 0)
+            return;
         TextAsset levelBriefing = levelsChallengeText[Level.levelIndex];
         XMLParser parser = new XMLParser();
         XMLNode rootNode = parser.Parse(levelBriefing.text);

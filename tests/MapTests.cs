@@ -141,6 +141,8 @@ public class MapTests : IDisposable
 		Assert.Equal(100, LevelChallengeSettings.towerHealth);
 		Assert.True(LevelChallengeSettings.machinegun && !LevelChallengeSettings.saws);
 		PanelChallenge pc = mm.map.panelChallenge;
+		Assert.Equal("Challenge 1", pc.txtLevel.text);
+		Assert.Equal("Charges: 0", pc.txtCharges.text);
 		Assert.Equal(" 6", pc.txtMaxCannons.GetComponent<UILocalize>().textRight);
 		Assert.Equal("No_super_weapons", pc.txtSuperWeapon.GetComponent<UILocalize>().key);
 		Assert.Equal("+100", pc.txtRewardTowerPoints.text);
