@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The eye button: its bar fills over the 60 s the eye charges, and a click on the charged eye
-/// starts the strike.
+/// starts the strike. While the eye still charges, a click spends a red charge (the save's too
+/// outside challenges) to start it at once.
 /// </summary>
 public class BtEye : MonoBehaviour
 {
@@ -25,9 +26,20 @@ public class BtEye : MonoBehaviour
 
 	void OnMouseUpAsButton()
 	{
-		if (level.tower.eyeState == 4 && level.state == GameState.GAME)
+		if (level.state != GameState.GAME) return;
+		if (level.tower.eyeState == 4)
 		{
 			HintPanels.eyeReady = false;
+			level.tower.startEyeStrike();
+		}
+		else if (level.tower.eyeState == 0 && level.levelManager.isSwEyeOn && level.rashCount1 > 0)
+		{
+			level.rashCount1--;
+			if (!Level.isChallenge)
+			{
+				Saves.curSaves.rashCount1--;
+				Saves.save();
+			}
 			level.tower.startEyeStrike();
 		}
 	}

@@ -51,6 +51,14 @@ public class Level : MonoBehaviour
 		health = 350 + Upgrades.getUpgr("TOWER", "health") * 350;
 		tower.initialize(this);
 		levelManager.initializeLevel(levelIndex);
+		if (!isChallenge)
+		{
+			// A super weapon that a level's file switches on stays open in later levels and the shop.
+			Saves.curSaves.isEyeOpen = levelManager.isSwEyeOn;
+			Saves.curSaves.isWaveOpen = levelManager.isSwWaveOn;
+			Saves.curSaves.isBombOpen = levelManager.isSwBombOn;
+			Saves.save();
+		}
 		money = initMoney;
 		rashCount1 = isChallenge ? LevelChallengeSettings.charges1 : Saves.curSaves.rashCount1;
 		rashCount2 = isChallenge ? LevelChallengeSettings.charges2 : Saves.curSaves.rashCount2;

@@ -66,7 +66,8 @@ public static class Upgrades
 
 	/// <summary>
 	/// "TOWER" sums every bought tower node; a cannon level ("MG 2", "EG 3-1") sums the bought
-	/// sub-upgrades of that node in its cannon's research.
+	/// sub-upgrades of that node in its cannon's research. A challenge counts only the nodes of tier
+	/// 1 to its upgrade level (the node's first digit).
 	/// </summary>
 	public static float getUpgr(string name, string param)
 	{
@@ -81,7 +82,8 @@ public static class Upgrades
 		foreach (string n in getList(pref))
 		{
 			Upgrade upgrade = getUpgrade(pref, n);
-			if (n.StartsWith(subs) && upgrade != null && upgrade.modifer.ContainsKey(param))
+			bool inForce = !Level.isChallenge || n[0] - '0' <= LevelChallengeSettings.globalUpgrades;
+			if (inForce && n.StartsWith(subs) && upgrade != null && upgrade.modifer.ContainsKey(param))
 			{
 				sum += (float)upgrade.modifer[param];
 			}

@@ -168,7 +168,7 @@ public class ControlsTests : LevelTest
 	}
 
 	[Fact]
-	public void EyeChargesFor60SecondsAndItsButtonStartsTheStrike()
+	public void EyeChargesFor60SecondsOrARedChargeStartsTheStrike()
 	{
 		start(3);
 		level.health = 1e6f;
@@ -197,6 +197,11 @@ public class ControlsTests : LevelTest
 		Assert.Equal(0, tower.eyeState);
 		Assert.InRange(eye.progress, 0f, 0.1f);
 		Assert.Equal(0, level.helps.currentHint);
+		// a red charge starts the charging eye at once
+		level.rashCount1 = Saves.curSaves.rashCount1 = 1;
+		Engine.Click(eye.gameObject);
+		Assert.Equal(1, tower.eyeState);
+		Assert.Equal(0, level.rashCount1 + Saves.curSaves.rashCount1);
 	}
 
 	[Fact]

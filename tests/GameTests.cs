@@ -9,6 +9,7 @@ public class LevelTest
 {
 	protected Level level;
 	protected Tower tower;
+	protected string[] towerResearch = new string[0];
 
 	// A level (index from 0) or challenge from the main menu through "fon1"; research adds machine-gun nodes first.
 	protected void start(int index, bool challenge = false, params string[] research)
@@ -17,6 +18,7 @@ public class LevelTest
 		while (Application.loadedLevelName != "main menu")
 			Engine.Frame();
 		Saves.curSaves.upgrMachineGunIndex.AddRange(research);
+		Saves.curSaves.upgrTowerIndex.AddRange(towerResearch);
 		Saves.save();
 		Level.levelIndex = index;
 		Level.isChallenge = challenge;
@@ -100,9 +102,12 @@ public class GameTests : LevelTest
 	public void ChallengeStartSetsItsTowerAndCannons()
 	{
 		LevelChallengeSettings.charges1 = 2;
+		LevelChallengeSettings.globalUpgrades = 1;
+		// three health nodes: only tier 1 counts at upgrades level 1
+		towerResearch = new[] { "1", "3-1", "4-1" };
 		start(1, true);
 		Assert.Equal(3, tower.floorsCount);
-		Assert.Equal(350 * 0.75f, level.health);
+		Assert.Equal(700 * 0.75f, level.health);
 		Assert.Equal(2, level.rashCount1);
 		Cannon c = Assert.Single(tower.cannons);
 		Assert.IsType<CannonHeavyGun>(c);

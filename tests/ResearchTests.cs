@@ -32,10 +32,10 @@ public class ResearchTests
 			Engine.Frame();
 	}
 
-	// The first level, started as the briefing's Play starts it.
-	static Level startLevel()
+	// A level (the first by default), started as the briefing's Play starts it.
+	static Level startLevel(int index = 0)
 	{
-		Level.levelIndex = 0;
+		Level.levelIndex = index;
 		Level.isChallenge = false;
 		LoadingPanel.instance.loadLevel("fon1");
 		while (Application.loadedLevelName != "game")
@@ -219,5 +219,12 @@ public class ResearchTests
 		Assert.Equal(had + 16, level.rashCount1);
 		Assert.Equal(had + 16, Saves.curSaves.rashCount1);
 		Assert.Equal((had + 16).ToString(), level.panelRight.txtRash1.text);
+		// level 10 switches the wave on: the save opens it and the shop offers blue
+		menu();
+		level = startLevel(9);
+		Saves.load();
+		Assert.True(Saves.curSaves.isWaveOpen && !Saves.curSaves.isBombOpen);
+		Engine.Click(Engine.Find("Main Camera/btShop"));
+		Assert.True(level.panelShopGame.btEtherBlue1.gameObject.activeSelf);
 	}
 }
