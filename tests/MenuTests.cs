@@ -100,6 +100,26 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void OptionsSwitchesSetTheVolumesAndKeepThem()
+	{
+		start();
+		click("btOptions");
+		Assert.True(mm.panelOptions.btMusic.isChecked);
+		click("panelOptions/btMusic");
+		Assert.Equal(0, SoundManager.instance.audioSrcMusic.volume);
+		Assert.Equal(1, SoundManager.instance.audioSrcSounds.volume);
+		click("panelOptions/btSound");
+		Assert.Equal(0, SoundManager.instance.audioSrcSounds.volume);
+		Saves.load();
+		Engine.LoadScene("main menu");
+		Engine.Run(1);
+		mm = Engine.Find("Main Camera").GetComponent<MainMenu>();
+		Assert.Equal(0, SoundManager.instance.audioSrcMusic.volume);
+		click("btOptions");
+		Assert.False(mm.panelOptions.btMusic.isChecked || mm.panelOptions.btSound.isChecked);
+	}
+
+	[Fact]
 	public void LanguagePanelRelabelsWithTheLanguagesFonts()
 	{
 		try
