@@ -5,6 +5,8 @@ public static class CongratulationsScene
 {
 	public static void build()
 	{
-		MainMenuScene.label("txtCongratulations", Scenes.add<Camera>("Main Camera").transform, "Congratulations");
+		Camera camera = Scenes.add<Camera>("Main Camera");
+		camera.gameObject.AddComponent<Congratulations>();
+		MainMenuScene.label("txtCongratulations", camera.transform, "Congratulations");
 	}
 }

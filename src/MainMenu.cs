@@ -128,7 +128,7 @@ public class MainMenu : MonoBehaviour
 
         // Returning from a level can ask for the map at once. A null sender makes
         // HandleBtPlayonClick hide the menu with a zero-length tween. showGameComplete is not
-        // cleared here.
+        // cleared here: the map clears it as it opens the congratulations scene.
         if (Utilites.showSelectLevel || Utilites.showUpgradeMenu || Utilites.showGameComplete)
         {
             Utilites.showSelectLevel = false;

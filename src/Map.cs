@@ -128,6 +128,12 @@ public class Map : MonoBehaviour
 		if (toGrow.Count == 0)
 		{
 			isAnimation = false;
+			// the last level's animation leads to the congratulations
+			if (Utilites.showGameComplete)
+			{
+				Utilites.showGameComplete = false;
+				LoadingPanel.instance.loadLevel("congratulations");
+			}
 			return;
 		}
 		growButton = toGrow[0];

@@ -252,6 +252,40 @@ public class GameTests : LevelTest
 	}
 
 	[Fact]
+	public void LastLevelWonLeadsThroughTheMapToCongratulationsAndBack()
+	{
+		start(Utilites.TOTAL_LEVELS_ALL - 1);
+		Saves.curSaves.GDRP_SHOWN = true;
+		// every enemy falls as it comes
+		while (level.state == GameState.PLAY)
+		{
+			foreach (Enemy e in level.enemies.ToArray())
+				e.hit(e.health, false, 3);
+			Engine.Frame();
+		}
+		Assert.Equal(GameState.GAME_COMPLETE, level.state);
+		runWhile(() => Application.loadedLevelName != "main menu", 10);
+		MainMenu mm = Engine.Find("Main Camera").GetComponent<MainMenu>();
+		// the new ranks' popups first, each closed with OK
+		for (int i = 0; i < 1800 && Application.loadedLevelName != "congratulations"; i++)
+		{
+			if (mm.state == MainMenuState.LEVEL_UP)
+				Engine.Click(mm.map.panelRanks.btOk.gameObject);
+			Engine.Frame();
+		}
+		Assert.False(Utilites.showGameComplete);
+		Engine.Run(1);
+		Engine.Key(KeyCode.Escape);
+		Engine.Run(3);
+		mm = Engine.Find("Main Camera").GetComponent<MainMenu>();
+		Assert.Equal(MainMenuState.MENU, mm.state);
+		Engine.Click(mm.btPlay.gameObject);
+		Engine.Run(5);
+		Assert.Equal(MainMenuState.MAP, mm.state);
+		Assert.Equal("main menu", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void LostLevelPaysDefeatPointsOnly()
 	{
 		start(0);
