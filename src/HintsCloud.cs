@@ -10,7 +10,6 @@ public class HintsCloud : MonoBehaviour
 
     public void show(string nm, Vector3 pos)
     {
-        transform.localPosition = pos;
         foreach (var cloud in clouds)
         {
              cloud.SetActive(cloud.name == nm);
@@ -23,6 +22,7 @@ public class HintsCloud : MonoBehaviour
                 }
             }
         }
+        transform.localPosition = pos;
     }
 
     public void hide()

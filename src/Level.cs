@@ -146,7 +146,7 @@ public class Level : MonoBehaviour
 	public void updateGUI()
 	{
 		panelRight.txtMoney.text = money.ToString();
-		panelRight.txtHealth.text = Mathf.CeilToInt(health).ToString();
+		panelRight.txtHealth.text = Mathf.CeilToInt(Mathf.Max(health, 0)).ToString();
 		panelRight.txtRash1.text = rashCount1.ToString();
 		panelRight.txtRash2.text = rashCount2.ToString();
 		panelRight.txtRash3.text = rashCount3.ToString();
