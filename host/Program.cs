@@ -96,12 +96,16 @@ public static class Program
 		foreach (Component c in g.GetComponents<Component>())
 		{
 			s += "\n  " + c.GetType().Name;
-			foreach (string m in new[] { "text", "spriteName" })
+			foreach (string m in new[] { "text", "spriteName", "volume", "isChecked", "color" })
 			{
 				Type t = c.GetType();
 				object v = t.GetField(m) != null ? t.GetField(m).GetValue(c) : t.GetProperty(m) != null ? t.GetProperty(m).GetValue(c) : null;
 				if (v is string)
 					s += " " + m + "=\"" + v + "\"";
+				else if (v is Color)
+					s += string.Format(CultureInfo.InvariantCulture, " alpha={0:0.##}", ((Color)v).a);
+				else if (v is float || v is bool)
+					s += string.Format(CultureInfo.InvariantCulture, " {0}={1:0.##}", m, v);
 			}
 		}
 		List<string> children = new List<string>();

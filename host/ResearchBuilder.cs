@@ -48,6 +48,7 @@ public static class ResearchBuilder
 			Scenes.obj("borderRight", f.transform);
 		}
 		menu.hintsCloud.clouds = new GameObject[] { Scenes.add<AlphaController>("well done", menu.hintsCloud.transform).gameObject };
+		menu.hintsCloud.clouds[0].AddComponent<exSprite>();
 	}
 
 	public static void buildShop(PanelShop shop)
