@@ -128,7 +128,7 @@ public class Map : MonoBehaviour
 		if (toGrow.Count == 0)
 		{
 			isAnimation = false;
-			// the last level's animation leads to the congratulations
+			// The last level's animation leads to the congratulations scene.
 			if (Utilites.showGameComplete)
 			{
 				Utilites.showGameComplete = false;

@@ -20,13 +20,7 @@ public class LevelTest
 		Saves.curSaves.upgrMachineGunIndex.AddRange(research);
 		Saves.curSaves.upgrTowerIndex.AddRange(towerResearch);
 		Saves.save();
-		Level.levelIndex = index;
-		Level.isChallenge = challenge;
-		LoadingPanel.instance.loadLevel("fon1");
-		while (Application.loadedLevelName != "game")
-			Engine.Frame();
-		Engine.Frame();
-		level = Engine.Find("Main Camera").GetComponent<Level>();
+		level = Play.level(index, challenge);
 		tower = level.tower;
 	}
 

@@ -12,4 +12,16 @@ public static class Play
 		Engine.LoadScene(scene);
 		Engine.Frame();
 	}
+
+	// A level (index from 0) or challenge, opened as the briefing's Play opens it: through "fon1".
+	public static Level level(int index, bool challenge = false)
+	{
+		Level.levelIndex = index;
+		Level.isChallenge = challenge;
+		LoadingPanel.instance.loadLevel("fon1");
+		while (Application.loadedLevelName != "game")
+			Engine.Frame();
+		Engine.Frame();
+		return Engine.Find("Main Camera").GetComponent<Level>();
+	}
 }

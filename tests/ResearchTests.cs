@@ -32,18 +32,6 @@ public class ResearchTests
 			Engine.Frame();
 	}
 
-	// A level (the first by default), started as the briefing's Play starts it.
-	static Level startLevel(int index = 0)
-	{
-		Level.levelIndex = index;
-		Level.isChallenge = false;
-		LoadingPanel.instance.loadLevel("fon1");
-		while (Application.loadedLevelName != "game")
-			Engine.Frame();
-		Engine.Frame();
-		return Engine.Find("Main Camera").GetComponent<Level>();
-	}
-
 	void buy(int node)
 	{
 		Engine.Click(gum.buttonsUpgr[node].gameObject);
@@ -152,7 +140,7 @@ public class ResearchTests
 		Saves.curSaves.upgrMachineGunIndex.AddRange(new[] { "1-1", "2", "2-2", "3-1", "3-1-3" });
 		Saves.curSaves.upgrTowerIndex.AddRange(new[] { "1", "3-1", "2" });
 		Saves.save();
-		Assert.Equal(1050f, startLevel().health);
+		Assert.Equal(1050f, Play.level(0).health);
 		Cannon mg = new GameObject().AddComponent<CannonMachineGun>();
 		Assert.Equal(-0.1f, mg.getUpgrParam("speed"));
 		Assert.Equal(0f, mg.getUpgrParam("damage"));
@@ -193,7 +181,7 @@ public class ResearchTests
 	public void BoosterShopPausesTheLevelAndCreditsOnlyPaidBuys()
 	{
 		menu();
-		Level level = startLevel();
+		Level level = Play.level(0);
 		PanelShopGame shop = level.panelShopGame;
 		int had = level.rashCount1;
 		try
@@ -221,7 +209,7 @@ public class ResearchTests
 		Assert.Equal((had + 16).ToString(), level.panelRight.txtRash1.text);
 		// level 10 switches the wave on: the save opens it and the shop offers blue
 		menu();
-		level = startLevel(9);
+		level = Play.level(9);
 		Saves.load();
 		Assert.True(Saves.curSaves.isWaveOpen && !Saves.curSaves.isBombOpen);
 		Engine.Click(Engine.Find("Main Camera/btShop"));
