@@ -56,9 +56,7 @@ public class LevelButton : MouseInteractive
 			yellowCircle.gameObject.SetActive(true);
 			yellowCircle.localPosition = new Vector3(0, 15, 0.1f);
 			
-			// Only the first five challenges can show the won state; any later challenge keeps the
-			// plain challenge sprite even when it has stars.
-			if (t > 0 && index < 5)
+			if (t > 0)
 			{	
 				yellowCircle.GetComponent<Animation>().Stop();
 				yellowCircle.GetComponent<Renderer>().enabled = false;

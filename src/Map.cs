@@ -128,12 +128,7 @@ public class Map : MonoBehaviour
 		if (toGrow.Count == 0)
 		{
 			isAnimation = false;
-			// The last level's animation leads to the congratulations scene.
-			if (Utilites.showGameComplete)
-			{
-				Utilites.showGameComplete = false;
-				LoadingPanel.instance.loadLevel("congratulations");
-			}
+			showGameComplete();
 			return;
 		}
 		growButton = toGrow[0];
@@ -166,6 +161,19 @@ public class Map : MonoBehaviour
 	{
 		if (isCompleteAnimation())
 			animateComplete();
+		else
+			showGameComplete();
+	}
+	
+	// Once the last level's animation is over, or was stopped by a back press, the map leads to the
+	// congratulations scene.
+	void showGameComplete()
+	{
+		if (Utilites.showGameComplete)
+		{
+			Utilites.showGameComplete = false;
+			LoadingPanel.instance.loadLevel("congratulations");
+		}
 	}
 	
 	public void hideHelpUpgrade()
