@@ -291,12 +291,12 @@ public class Achivements : MonoBehaviour
 			showAchivement(12);
 		}
 
-		// Earned once no level below TOTAL_LEVELS_ALL has a zero star count.
+		// Earned once every level below TOTAL_LEVELS_ALL has three stars.
 		if (checkLevel && !Saves.curSaves.achivGetted [13]) {
 			bool hasAll3Stars=true;
 			for(int i=0; i<Utilites.TOTAL_LEVELS_ALL; i++){
 
-				if(Saves.curSaves.stars[i]==0){
+				if(Saves.curSaves.stars[i]<3){
 					hasAll3Stars=false;
 					break;
 				}

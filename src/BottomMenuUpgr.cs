@@ -97,6 +97,5 @@ public class BottomMenuUpgr : MonoBehaviour
 		level.money += cannon.totalMoney / 2;
 		hideAll();
 		level.tower.removeCannon(cannon);
-		level.tower.btArrowUp.gameObject.SetActive(true);
 	}
 }

@@ -195,12 +195,9 @@ public class Cannon: MonoBehaviour {
 		setUpgrade(upgradeInd);
 		bulletsCounter = bullets;
 		
-		// Integer division: twr.totalFrames / 25 is truncated before the multiply, so 37 frames
-		// gives 1 * 1000 = 1000 ms, not 1480. Whole seconds only.
-		animTime = twr.totalFrames / 25 * 1000;
-		// shootFrame and 25 are both int, so any shootFrame below 25 makes this 0 and
-		// timeAfterShoot equals animTime.
-		timeToShoot = shootFrame / 25 * 1000;
+		// Frames run at 25 per second: 37 frames give 1480 ms.
+		animTime = twr.totalFrames / 25f * 1000;
+		timeToShoot = shootFrame / 25f * 1000;
 		timeAfterShoot = animTime - timeToShoot;
 		changeCol();
 	}

@@ -763,7 +763,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 				this.buttonsUpgr[i].resetPos();
 			}
 			this.buttonsUpgr[0].rotateLineToObj(this.cornerB.transform);
-			this.buttonsUpgr[1].rotateLineToObj(this.cornerB.transform);
+			this.buttonsUpgr[1].rotateLineToObj(this.buttonsUpgr[0].transform);
 			this.buttonsUpgr[2].rotateLineToObj(this.buttonsUpgr[1].transform);
 			this.buttonsUpgr[3].rotateLineToObj(this.buttonsUpgr[1].transform);
 			this.buttonsUpgr[4].rotateLineToObj(this.buttonsUpgr[2].transform);

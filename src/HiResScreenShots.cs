@@ -33,11 +33,12 @@ public class HiResScreenShots : MonoBehaviour
 		    var level = GetComponent<Level>();
 
             // These HUD items are hidden during capture and shown again afterwards; each is looked
-            // up by name and skipped if absent.
-            if(GameObject.Find("txtSpeedGame") != null) GameObject.Find("txtSpeedGame").SetActive(false);
-            if(GameObject.Find("btSlow") != null) GameObject.Find("btSlow").SetActive(false);
-            if(GameObject.Find("btFast") != null) GameObject.Find("btFast").SetActive(false);
-            if(GameObject.Find("txtFPS") != null) GameObject.Find("txtFPS").SetActive(false);
+            // up by name while still active and skipped if absent.
+            GameObject txtSpeedGame = GameObject.Find("txtSpeedGame"), btSlow = GameObject.Find("btSlow"), btFast = GameObject.Find("btFast"), txtFPS = GameObject.Find("txtFPS");
+            if(txtSpeedGame != null) txtSpeedGame.SetActive(false);
+            if(btSlow != null) btSlow.SetActive(false);
+            if(btFast != null) btFast.SetActive(false);
+            if(txtFPS != null) txtFPS.SetActive(false);
 
             string folderName = "c:/Screenshots/";
             if (Utilites.isOSX())
@@ -63,10 +64,10 @@ public class HiResScreenShots : MonoBehaviour
             {
                 fileName = "c:/Screenshots/SteampunkTower_Android_800x480_";
             }            
-            // Picks the first number with no existing file for this prefix; all three shots of one
-            // capture share that number.
+            // Picks the first number with no existing 800x480 file; all three shots of one capture
+            // share that number.
             int i = 1;
-            while (System.IO.File.Exists(fileName + i + ".png"))
+            while (System.IO.File.Exists(folderName + "SteampunkTower_Android_800x480_" + i + ".png"))
             {
                 i++;
             }
@@ -80,10 +81,10 @@ public class HiResScreenShots : MonoBehaviour
 
 		    takeHiResShot = false;
 
-            if (GameObject.Find("txtSpeedGame") != null) GameObject.Find("txtSpeedGame").SetActive(true);
-            if (GameObject.Find("btSlow") != null) GameObject.Find("btSlow").SetActive(true);
-            if (GameObject.Find("btFast") != null) GameObject.Find("btFast").SetActive(true);
-            if (GameObject.Find("txtFPS") != null) GameObject.Find("txtFPS").SetActive(true);
+            if (txtSpeedGame != null) txtSpeedGame.SetActive(true);
+            if (btSlow != null) btSlow.SetActive(true);
+            if (btFast != null) btFast.SetActive(true);
+            if (txtFPS != null) txtFPS.SetActive(true);
 		}
 	}
 
@@ -174,6 +175,7 @@ public class HiResScreenShots : MonoBehaviour
         UnityEngine.Object.Destroy(renderTexture);
 
         byte[] bytes = screenShot.EncodeToPNG();
+        UnityEngine.Object.Destroy(screenShot);
         System.IO.File.WriteAllBytes(fileName, bytes);        
     }
 }

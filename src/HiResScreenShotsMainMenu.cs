@@ -26,7 +26,8 @@ public class HiResScreenShotsMainMenu : MonoBehaviour
         takeHiResShot |= Input.GetKeyDown("k");
 
 		if (takeHiResShot) {
-            if (GameObject.Find("GUI Text FPS") != null) GameObject.Find("GUI Text FPS").SetActive(false);
+            GameObject fps = GameObject.Find("GUI Text FPS");
+            if (fps != null) fps.SetActive(false);
 		    
             if (!System.IO.Directory.Exists("c:/Screenshots/"))
                 System.IO.Directory.CreateDirectory("c:/Screenshots/");
@@ -79,7 +80,7 @@ public class HiResScreenShotsMainMenu : MonoBehaviour
                 prepareScreenAndTakeScreenshot(Screen.width, Screen.height, "c:/Screenshots/SteampunkTower_Android_" + i + ".png");
             }
             takeHiResShot = false;
-            if (GameObject.Find("GUI Text FPS") != null) GameObject.Find("GUI Text FPS").SetActive(true);
+            if (fps != null) fps.SetActive(true);
 		}
 	}
 
@@ -109,6 +110,7 @@ public class HiResScreenShotsMainMenu : MonoBehaviour
         UnityEngine.Object.Destroy(renderTexture);
 
         byte[] bytes = screenShot.EncodeToPNG();
+        UnityEngine.Object.Destroy(screenShot);
         System.IO.File.WriteAllBytes(fileName, bytes);        
     }
 }

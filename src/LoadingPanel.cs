@@ -18,6 +18,8 @@ public class LoadingPanel : MonoBehaviour {
     /// Remains hidden until loadLevel; DontDestroyOnLoad keeps it across scenes.
     /// </summary>
     void Start() {
+        if (instance == this)
+            return;
         instance = this;
         DontDestroyOnLoad(gameObject);
         gameObject.SetActive(false);

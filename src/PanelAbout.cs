@@ -43,8 +43,8 @@ public class PanelAbout : MonoBehaviour {
     /// </summary>
     public void hide(System.Object sender = null, System.EventArgs e = null)
     {      
-        Vector3 pos = new Vector3(0, 800, transform.position.z);       
-        HOTween.To(transform, 0.7f, new TweenParms().Prop("position", pos));
+        Vector3 pos = new Vector3(0, 800, transform.localPosition.z);       
+        HOTween.To(transform, 0.7f, new TweenParms().Prop("localPosition", pos));
         // Resets the options panel's state as soon as the slide-out starts, not when it finishes.
         panelOptions.state = 0;
     }

@@ -152,6 +152,9 @@ public class PanelRanks : MonoBehaviour {
     }
 
     public void hide(object sender, System.EventArgs e){
+        // Like the shadow, OK closes the panel only once the slide-in has ended.
+        if (mainMenu.state != MainMenuState.LEVEL_UP)
+            return;
         mainMenu.backBgForPanels.hideShadow();
         Vector3 posEnd = new Vector3(0, 900, transform.position.z);
         HOTween.To(transform, 0.7f, new TweenParms().Prop("position", posEnd).OnComplete(setMainMenuStates));

@@ -120,6 +120,9 @@ public class PanelRanksCurrent : MonoBehaviour {
     }
     
     void onShow(){
+        // A next rank's popup already open keeps its state; its own close brings the badge back.
+        if (mainMenu.state == MainMenuState.LEVEL_UP)
+            return;
          mainMenu.map.onRankPanelHide();
         mainMenu.state = MainMenuState.MAP;
     }

@@ -350,6 +350,9 @@ public class Tower : MonoBehaviour {
 				tf.Find("polka gear right").gameObject.SetActive(true);
 				tf.Find("polka left").gameObject.SetActive(true);
 				tf.Find("polka right").gameObject.SetActive(true);
+			} else {
+				floors[i].Find("mid").GetComponent<MovieClip>().gotoAndStop(1);
+				floors[i].gameObject.SetActive(false);
 			}
 		}
 	}
@@ -510,9 +513,7 @@ public class Tower : MonoBehaviour {
 		c.cell.state = 0;
 		if (c.isPodval) {
 			c.isPodval = false;
-			// World position is lowered here but tweened as localPosition. The result matches only
-			// if the tower's parent space lines up with world space.
-			Vector3 pos = c.transform.position;
+			Vector3 pos = c.transform.localPosition;
 			pos.y -= Cannon.HEIGHT;
 			HOTween.To(c.transform, 1.2f, new TweenParms().Prop("localPosition", pos).OnComplete(c.dispose));
 			hideLift(1.2f);
@@ -528,7 +529,7 @@ public class Tower : MonoBehaviour {
 		}
 
 		if (cannons.Count < level.levelManager.maxCannonsCount) {
-			btArrowUp.transform.GetComponent<Renderer>().enabled = true;
+			btArrowUp.gameObject.SetActive(true);
 		}
 	}
 
@@ -637,8 +638,8 @@ public class Tower : MonoBehaviour {
 		int totalCount = floorsCount * 5;
 		int destroyedCount = 0;
 		for (int i = 0; i < floors.Length; i++) {
-			// This sums over all floors, not just active ones. It relies on inactive floors
-			// staying on frame 1.
+			// This sums over all floors, not just active ones; setFloorsCount puts inactive
+			// floors back on frame 1.
 			destroyedCount += (floors[i].Find("mid").GetComponent<MovieClip>().currentFrame - 1);
 		}
 		// Example: with 2 floors, totalCount = 10. One step done gives normalDistr = 0.9, so a new
@@ -1036,12 +1037,11 @@ public class Tower : MonoBehaviour {
 		}
 		prevDate = time;
 
-		// Minutes and seconds are divided by 59, so at 59 the hand reaches a full 360 degrees. The
-		// hour hand moves smoothly using the minute fraction.
-		float mp = (float) time.Minute / 59.0f;
+		// The hour hand moves smoothly using the minute fraction.
+		float mp = (float) time.Minute / 60.0f;
 		float arrow1Angle = mp * 360;
 		float arrow2Angle = (((time.Hour + mp) % 12.0f) / 12.0f) * 360;
-		float arrow3Angle = (((float) time.Second) / 59.0f) * 360;
+		float arrow3Angle = (((float) time.Second) / 60.0f) * 360;
 
 		arrow_minute.localRotation = Quaternion.identity;
 		arrow_minute.Rotate(0, 0, -arrow1Angle);
@@ -1251,7 +1251,7 @@ public class Tower : MonoBehaviour {
 		if (col == 0 && row == 0 && mouse.x + panelWidth >= offsetX + Cannon.WIDTH) {
 			col = 0;
 			row = 1;
-		} else if (col == 0 && row == 1 && mouse.x - panelWidth <= offsetX + Cannon.WIDTH * 2) {
+		} else if (col == 0 && row == 2 && mouse.x - panelWidth <= offsetX + Cannon.WIDTH * 2) {
 			col = 0;
 			row = 1;
 		} else if (col == -1 && row == 1 && mouse.y + panelWidth >= offsetY - Cannon.HEIGHT) {

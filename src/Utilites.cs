@@ -280,6 +280,7 @@ public static class Utilites
 			dt += count;
 			yield return new WaitForSeconds(0.05f);
 		}
+		sp.color = new Color(sp.color.r, sp.color.g, sp.color.b, 1f);
 		
 		if (onComplete != null)
 		{
@@ -604,12 +605,11 @@ public static class Utilites
     
     public static string RGBToHex(Color color)
     {
-        float r = color.r * 255f;
-        float g = color.g * 255f;
-        float b = color.b * 255f;
+        float r = Mathf.Round(color.r * 255f);
+        float g = Mathf.Round(color.g * 255f);
+        float b = Mathf.Round(color.b * 255f);
 
-        // Expects channels in 0 to 1. A remainder near 16 can round to 16 and be out of range for
-        // GetHex.
+        // Expects channels in 0 to 1; each is rounded to a whole 0..255 before it is split.
         char hr1 = GetHex(Mathf.FloorToInt(r / 16f));
         char hr2 = GetHex(Mathf.RoundToInt(r % 16));
         char hg1 = GetHex(Mathf.FloorToInt(g / 16f));

@@ -129,6 +129,10 @@ public class ControlsTests : LevelTest
 		level.money = 500;
 		Cannon c = buy(level.bottomMenu.btMachineGun);
 		Engine.Run(1);
+		// a press just right of the podval cell still takes its cannon
+		mouse(tower.transform, 60, -30, "down");
+		mouse(tower.transform, 60, -30, "up");
+		Assert.True(c.cannonSelect.gameObject.activeSelf);
 		int children = tower.transform.childCount;
 		mouse(tower.transform, 0, -30, "down");
 		mouse(tower.transform, -90, 30, "move");
@@ -215,6 +219,8 @@ public class ControlsTests : LevelTest
 		int charges = level.rashCount2, saved = Saves.curSaves.rashCount2;
 		Engine.Click(bt);
 		Assert.True(level.isWaveActive);
+		Engine.Run(1.2f);
+		Assert.Equal(1f, tower.eyeLensEffMoln.getSp().color.a);
 		Engine.Click(bt);
 		Assert.Equal(charges - 1, level.rashCount2);
 		Assert.Equal(saved - 1, Saves.curSaves.rashCount2);

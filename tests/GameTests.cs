@@ -211,7 +211,7 @@ public class GameTests : LevelTest
 	{
 		start(0);
 		quiet();
-		Assert.Equal((360 - DateTime.Now.Minute / 59f * 360) % 360, tower.arrow_minute.localRotation.eulerAngles.z, 1);
+		Assert.Equal((360 - DateTime.Now.Minute / 60f * 360) % 360, tower.arrow_minute.localRotation.eulerAngles.z, 1);
 		Assert.False(tower.healthGlow.activeSelf);
 		level.health = 80;
 		Engine.Run(0.5f);
@@ -301,8 +301,28 @@ public class GameTests : LevelTest
 		start(0);
 		if (Directory.Exists("c:"))
 			Directory.Delete("c:", true);
+		GameObject fps = new GameObject("txtFPS");
 		Engine.Key(KeyCode.K);
 		Assert.Equal(3, Directory.GetFiles("c:/Screenshots", "*.png").Length);
+		Assert.True(fps.activeSelf);
+		// a second capture on another device takes the next number
+		CurrentDevice device = Utilites.currentDevice;
+		Utilites.currentDevice = CurrentDevice.IPAD;
+		Engine.Key(KeyCode.K);
+		Utilites.currentDevice = device;
+		Assert.Equal(6, Directory.GetFiles("c:/Screenshots", "*.png").Length);
 		Directory.Delete("c:", true);
+	}
+
+	[Fact]
+	public void StarAchievementWantsThreeStarsOnEveryLevel()
+	{
+		start(0);
+		Array.Fill(Saves.curSaves.stars, 1);
+		Engine.Frame();
+		Assert.False(Saves.curSaves.achivGetted[13]);
+		Array.Fill(Saves.curSaves.stars, 3);
+		Engine.Frame();
+		Assert.True(Saves.curSaves.achivGetted[13]);
 	}
 }
