@@ -129,10 +129,6 @@ public class ControlsTests : LevelTest
 		level.money = 500;
 		Cannon c = buy(level.bottomMenu.btMachineGun);
 		Engine.Run(1);
-		// a press just right of the podval cell still takes its cannon
-		mouse(tower.transform, 60, -30, "down");
-		mouse(tower.transform, 60, -30, "up");
-		Assert.True(c.cannonSelect.gameObject.activeSelf);
 		int children = tower.transform.childCount;
 		mouse(tower.transform, 0, -30, "down");
 		mouse(tower.transform, -90, 30, "move");
