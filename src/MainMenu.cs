@@ -283,10 +283,13 @@ public class MainMenu : MonoBehaviour
         Saves.curSaves.clear();
         Saves.save();
 
-        // Achievements are cleared and their object destroyed before splash is reloaded with the
-        // emptied save.
-        Achivements.instance.clear();
-        Destroy(Achivements.instance.gameObject);
+        // Achievements, where the splash made them, are cleared and their object destroyed before
+        // splash is reloaded with the emptied save.
+        if (Achivements.instance != null)
+        {
+            Achivements.instance.clear();
+            Destroy(Achivements.instance.gameObject);
+        }
 
         Application.LoadLevel("splash");
 
