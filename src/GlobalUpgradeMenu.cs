@@ -82,12 +82,12 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		this.mainMenu = mm;
 		if (Utilites.isPhone)
 		{
-			if (Utilites.cameraSize == 342f)
+			if (Utilites.cameraSize == Utilites.cameraSizeIPhone)
 			{
 				Utilites.setLocalPosY(this.containerTop, -39f);
 				Utilites.setLocalPosY(this.containerBottom, 45f);
 			}
-			else if (Utilites.cameraSize == 320f)
+			else if (Utilites.cameraSize == Utilites.cameraSizeIPhone5)
 			{
 				Utilites.setLocalPosY(this.containerTop, -63f);
 				Utilites.setLocalPosY(this.containerBottom, 65f);
@@ -108,8 +108,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		this.HandleBtToweronMouseDown(this.btMG, null);
 		for (int i = 0; i < this.buttonsUpgr.Length; i++)
 		{
-			MouseInteractive component = this.buttonsUpgr[i].GetComponent<MouseInteractive>();
-			component.onMouseDown += new EventHandler(this.HandleMonMouseDown);
+			this.buttonsUpgr[i].GetComponent<MouseInteractive>().onMouseDown += new EventHandler(this.HandleUpgrButtonMouseDown);
 		}
 		this.btBuyUpgrade.onClick += new EventHandler(this.HandleBtBuyUpgradeonClick);
 		this.btUndo.onClick += new EventHandler(this.HandleBtUndoonClick);
@@ -125,12 +124,12 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		// Cannon tabs open at level index 3, 6 and 9 (heavy, lightning, saws). An opened cannon
 		// gets its first research for free, added once because of the IndexOf check, so repeated
 		// calls never duplicate it.
-		int num = Saves.curSaves.calcLevelIndex();
+		int levelIndex = Saves.curSaves.calcLevelIndex();
 		// The machine gun's first research and the tower's "0" entry are always ensured here, so
 		// they survive a reset or a fresh profile.
 		Saves.curSaves.addBuyedUpgrade("m", "1");
 		Saves.curSaves.addBuyedUpgrade("b", "0");
-		if (num >= 3)
+		if (levelIndex >= 3)
 		{
 			if (Saves.curSaves.upgrHeavyGunIndex.IndexOf("1") == -1)
 			{
@@ -145,7 +144,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			// this object is set up again.
 			this.setLockedBt(this.btHG, this.iconHG);
 		}
-		if (num >= 6)
+		if (levelIndex >= 6)
 		{
 			if (Saves.curSaves.upgrLightningIndex.IndexOf("1") == -1)
 			{
@@ -157,7 +156,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		{
 			this.setLockedBt(this.btEG, this.iconEG);
 		}
-		if (num >= 9)
+		if (levelIndex >= 9)
 		{
 			if (Saves.curSaves.upgrSawsIndex.IndexOf("1") == -1)
 			{
@@ -233,7 +232,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 	/// </summary>
 	private int processNewIcons(exCheckbox bt, string prefix, List<string> upgrIndex)
 	{
-		int num = 0;
+		int count = 0;
 		List<string> openedUpgrades = Saves.curSaves.openedUpgrades;
 		List<string> newUpgradesClicked = Saves.curSaves.newUpgradesClicked;
 		for (int i = 0; i < openedUpgrades.Count; i++)
@@ -247,64 +246,64 @@ public class GlobalUpgradeMenu : MonoBehaviour
 				{
 					if (newUpgradesClicked.IndexOf(openedUpgrades[i]) == -1)
 					{
-						string text = openedUpgrades[i].Substring(1);
-						bool flag = false;
+						string digits = openedUpgrades[i].Substring(1);
+						bool unreachable = false;
 						// Tower branches hang off "1" and "2" directly, so "3-1" needs "1" and
 						// "3-2" needs "2". Cannons form a single chain "1" then "2" that then
 						// splits into "3-x" and "4-x".
 						if (prefix == "b")
 						{
-							if (text == "3-1" && upgrIndex.IndexOf("1") == -1)
+							if (digits == "3-1" && upgrIndex.IndexOf("1") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "3-2" && upgrIndex.IndexOf("2") == -1)
+							if (digits == "3-2" && upgrIndex.IndexOf("2") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "4-1" && upgrIndex.IndexOf("3-1") == -1)
+							if (digits == "4-1" && upgrIndex.IndexOf("3-1") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "4-2" && upgrIndex.IndexOf("3-2") == -1)
+							if (digits == "4-2" && upgrIndex.IndexOf("3-2") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
 						}
 						else
 						{
-							if (text == "2" && upgrIndex.IndexOf("1") == -1)
+							if (digits == "2" && upgrIndex.IndexOf("1") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "3-1" && upgrIndex.IndexOf("2") == -1)
+							if (digits == "3-1" && upgrIndex.IndexOf("2") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "3-2" && upgrIndex.IndexOf("2") == -1)
+							if (digits == "3-2" && upgrIndex.IndexOf("2") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "4-1" && upgrIndex.IndexOf("3-1") == -1)
+							if (digits == "4-1" && upgrIndex.IndexOf("3-1") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
-							if (text == "4-2" && upgrIndex.IndexOf("3-2") == -1)
+							if (digits == "4-2" && upgrIndex.IndexOf("3-2") == -1)
 							{
-								flag = true;
+								unreachable = true;
 							}
 						}
-						if (!flag)
+						if (!unreachable)
 						{
-							num++;
+							count++;
 						}
 					}
 				}
 			}
 		}
 		// The per-tab marker shows whenever at least one reachable upgrade is still unclicked.
-		bt.transform.Find("locked icon").gameObject.SetActive(num > 0);
-		return num;
+		bt.transform.Find("locked icon").gameObject.SetActive(count > 0);
+		return count;
 	}
 
 	/// <summary>
@@ -331,10 +330,10 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		// Reset is offered only once something beyond the free starting state is owned: no tower
 		// research, and at most the one starting entry per cannon list, which calcNewCannonOpen
 		// grants.
-		bool flag = curSaves.upgrTowerIndex.Count == 0 && curSaves.upgrMachineGunIndex.Count <= 1 && curSaves.upgrHeavyGunIndex.Count <= 1 && curSaves.upgrLightningIndex.Count <= 1 && curSaves.upgrSawsIndex.Count <= 1;
-		this.btReset.enabled = !flag;
+		bool nothingToReset = curSaves.upgrTowerIndex.Count == 0 && curSaves.upgrMachineGunIndex.Count <= 1 && curSaves.upgrHeavyGunIndex.Count <= 1 && curSaves.upgrLightningIndex.Count <= 1 && curSaves.upgrSawsIndex.Count <= 1;
+		this.btReset.enabled = !nothingToReset;
 		Color topColor = this.btReset.GetComponent<exSpriteFont>().topColor;
-		topColor.a = ((!flag) ? 1f : 0.3f);
+		topColor.a = ((!nothingToReset) ? 1f : 0.3f);
 		this.btReset.GetComponent<exSpriteFont>().topColor = topColor;
 		this.btReset.GetComponent<exSpriteFont>().botColor = topColor;
 	}
@@ -425,31 +424,31 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		if (this.curItem.state == "unlocked")
 		{
 			Saves.curSaves.addBuyedUpgrade(this.pref, this.curItem.onBuyIndex);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.partsBigInst);
-			gameObject.AddComponent<AutoRemoveParticleSystem>();
-			gameObject.transform.position = this.curItem.transform.position;
+			GameObject parts = UnityEngine.Object.Instantiate<GameObject>(this.partsBigInst);
+			parts.AddComponent<AutoRemoveParticleSystem>();
+			parts.transform.position = this.curItem.transform.position;
 			// Moves the particles one unit toward the camera so they draw in front of the button.
-			Utilites.setLocalPosZ(gameObject.transform, gameObject.transform.localPosition.z - 1f);
-			gameObject.GetComponent<ParticleSystem>().Play();
+			Utilites.setLocalPosZ(parts.transform, parts.transform.localPosition.z - 1f);
+			parts.GetComponent<ParticleSystem>().Play();
 		}
 		else
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.smallPartsInst);
-			gameObject2.AddComponent<AutoRemoveParticleSystem>();
+			GameObject parts = UnityEngine.Object.Instantiate<GameObject>(this.smallPartsInst);
+			parts.AddComponent<AutoRemoveParticleSystem>();
 			if (!this.curItem.isUpgr1Bougth)
 			{
-				gameObject2.transform.position = this.curItem.icon1.transform.position;
+				parts.transform.position = this.curItem.icon1.transform.position;
 			}
 			else if (!this.curItem.isUpgr2Bougth)
 			{
-				gameObject2.transform.position = this.curItem.icon2.transform.position;
+				parts.transform.position = this.curItem.icon2.transform.position;
 			}
 			else
 			{
-				gameObject2.transform.position = this.curItem.icon3.transform.position;
+				parts.transform.position = this.curItem.icon3.transform.position;
 			}
-			Utilites.setLocalPosZ(gameObject2.transform, gameObject2.transform.localPosition.z - 1f);
-			gameObject2.GetComponent<ParticleSystem>().Play();
+			Utilites.setLocalPosZ(parts.transform, parts.transform.localPosition.z - 1f);
+			parts.GetComponent<ParticleSystem>().Play();
 		}
 		// upgrIndex is the live list from the save profile chosen in selectTab, so this adds to
 		// the save directly.
@@ -464,15 +463,15 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		this.updateGUI();
 	}
 
-	private void HandleMonMouseDown(object sender, EventArgs e)
+	private void HandleUpgrButtonMouseDown(object sender, EventArgs e)
 	{
-		UpgrButton component = (sender as MouseInteractive).GetComponent<UpgrButton>();
+		UpgrButton button = (sender as MouseInteractive).GetComponent<UpgrButton>();
 		// Locked nodes cannot be selected, and the previous selection stays in place.
-		if (component.state == "locked")
+		if (button.state == "locked")
 		{
 			return;
 		}
-		this.curItem = component;
+		this.curItem = button;
 		this.updateCurItem();
 		for (int i = 0; i < this.buttonsUpgr.Length; i++)
 		{
@@ -484,46 +483,46 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		this.curItem.selection.show(0.3f);
 		// The tower tab has no weapon stats, so the stat texts and their background lines are
 		// turned off, both renderer and object.
-		bool flag = this.pref == "b";
-		this.txtAmmo.GetComponent<Renderer>().enabled = !flag;
-		this.txtDamage.GetComponent<Renderer>().enabled = !flag;
-		this.txtDistance.GetComponent<Renderer>().enabled = !flag;
-		this.txtFireSpeed.GetComponent<Renderer>().enabled = !flag;
-		this.txtUAmmo.GetComponent<Renderer>().enabled = !flag;
-		this.txtUDamage.GetComponent<Renderer>().enabled = !flag;
-		this.txtUDistance.GetComponent<Renderer>().enabled = !flag;
-		this.txtUFireSpeed.GetComponent<Renderer>().enabled = !flag;
-		this.txtAmmo.gameObject.SetActive(!flag);
-		this.txtDamage.gameObject.SetActive(!flag);
-		this.txtDistance.gameObject.SetActive(!flag);
-		this.txtFireSpeed.gameObject.SetActive(!flag);
-		this.txtUAmmo.gameObject.SetActive(!flag);
-		this.txtUDamage.gameObject.SetActive(!flag);
-		this.txtUDistance.gameObject.SetActive(!flag);
-		this.txtUFireSpeed.gameObject.SetActive(!flag);
-		this.bgLineAmmo.GetComponent<Renderer>().enabled = !flag;
-		this.bgLineDamage.GetComponent<Renderer>().enabled = !flag;
-		this.bgLineDistance.GetComponent<Renderer>().enabled = !flag;
-		this.bgLineFireSpeed.GetComponent<Renderer>().enabled = !flag;
-		if (flag)
+		bool isTower = this.pref == "b";
+		this.txtAmmo.GetComponent<Renderer>().enabled = !isTower;
+		this.txtDamage.GetComponent<Renderer>().enabled = !isTower;
+		this.txtDistance.GetComponent<Renderer>().enabled = !isTower;
+		this.txtFireSpeed.GetComponent<Renderer>().enabled = !isTower;
+		this.txtUAmmo.GetComponent<Renderer>().enabled = !isTower;
+		this.txtUDamage.GetComponent<Renderer>().enabled = !isTower;
+		this.txtUDistance.GetComponent<Renderer>().enabled = !isTower;
+		this.txtUFireSpeed.GetComponent<Renderer>().enabled = !isTower;
+		this.txtAmmo.gameObject.SetActive(!isTower);
+		this.txtDamage.gameObject.SetActive(!isTower);
+		this.txtDistance.gameObject.SetActive(!isTower);
+		this.txtFireSpeed.gameObject.SetActive(!isTower);
+		this.txtUAmmo.gameObject.SetActive(!isTower);
+		this.txtUDamage.gameObject.SetActive(!isTower);
+		this.txtUDistance.gameObject.SetActive(!isTower);
+		this.txtUFireSpeed.gameObject.SetActive(!isTower);
+		this.bgLineAmmo.GetComponent<Renderer>().enabled = !isTower;
+		this.bgLineDamage.GetComponent<Renderer>().enabled = !isTower;
+		this.bgLineDistance.GetComponent<Renderer>().enabled = !isTower;
+		this.bgLineFireSpeed.GetComponent<Renderer>().enabled = !isTower;
+		if (isTower)
 		{
 			Upgrade upgrade = Upgrades.getUpgrade(this.pref, this.curItem.nDigits);
-			UILocalize component2 = this.textUpgradeName1.GetComponent<UILocalize>();
-			component2.textRight = " " + this.curItem.nDigits + ":";
-			component2.SetKey("Tower Research");
-			UILocalize component3 = this.textUpgradeName2.GetComponent<UILocalize>();
-			component3.textLeft = "\"";
-			component3.textRight = "\"";
-			component3.SetKey(upgrade.title);
+			UILocalize nameLabel = this.textUpgradeName1.GetComponent<UILocalize>();
+			nameLabel.textRight = " " + this.curItem.nDigits + ":";
+			nameLabel.SetKey("Tower Research");
+			UILocalize titleLabel = this.textUpgradeName2.GetComponent<UILocalize>();
+			titleLabel.textLeft = "\"";
+			titleLabel.textRight = "\"";
+			titleLabel.SetKey(upgrade.title);
 			this.textUpgradeDescr.GetComponent<UILocalize>().SetKey(upgrade.description);
 		}
 		else
 		{
-			string text = this.pref + this.curItem.nDigits;
+			string upgradeKey = this.pref + this.curItem.nDigits;
 			// CannonInfo returns an untyped list read by position. Index 1 is fire speed text, 2
 			// its color, 10 ammo, 3 its color, 9 damage, 0 its color, 4 distance, 5 its color, 6
 			// the name key and 8 the description key.
-			ArrayList arr = CannonInfo.getArr(text);
+			ArrayList arr = CannonInfo.getArr(upgradeKey);
 			this.txtFireSpeed.text = (arr[1] as string);
 			this.txtFireSpeed.topColor = (Color)arr[2];
 			this.txtFireSpeed.botColor = (Color)arr[2];
@@ -538,28 +537,28 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			this.txtDistance.topColor = (Color)arr[5];
 			this.txtDistance.botColor = (Color)arr[5];
 			this.txtDistance.GetComponent<UILocalize>().SetKey(arr[4] as string);
-			text = (arr[6] as string);
-			string key = text + "_Short";
-			string text2 = string.Empty;
+			upgradeKey = (arr[6] as string);
+			string key = upgradeKey + "_Short";
+			string cannonKey = string.Empty;
 			if (this.pref == "m")
 			{
-				text2 = "Machine Gun";
+				cannonKey = "Machine Gun";
 			}
 			else if (this.pref == "h")
 			{
-				text2 = "Heavy Cannon";
+				cannonKey = "Heavy Cannon";
 			}
 			else if (this.pref == "s")
 			{
-				text2 = "Saw Launcher";
+				cannonKey = "Saw Launcher";
 			}
 			else
 			{
 				// Any prefix other than m, h or s falls through to Lightning.
-				text2 = "Lightning";
+				cannonKey = "Lightning";
 			}
 			this.textUpgradeName1.GetComponent<UILocalize>().textRight = " " + this.curItem.nDigits + ":";
-			this.textUpgradeName1.GetComponent<UILocalize>().SetKey(text2);
+			this.textUpgradeName1.GetComponent<UILocalize>().SetKey(cannonKey);
 			this.textUpgradeName2.GetComponent<UILocalize>().SetKey(key);
 			this.textUpgradeDescr.GetComponent<UILocalize>().SetKey(arr[8] as string);
 		}
@@ -580,39 +579,39 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		string nDigits = this.curItem.nDigits;
 		// First-tier nodes have only two sub-upgrades, so the third icon is hidden and the other
 		// two are moved right by 45 to stay centred.
-		bool flag = nDigits == "1";
-		bool flag2 = this.pref == "b";
-		this.upgr1Icon.gameObject.SetActive(!flag2);
-		this.upgr2Icon.gameObject.SetActive(!flag2);
-		this.upgr3Icon.gameObject.SetActive(!flag2 && !flag);
-		Utilites.setLocalPosX(this.upgr1Icon.transform, (!flag) ? 55f : 100f);
-		Utilites.setLocalPosX(this.upgr2Icon.transform, (!flag) ? 155f : 200f);
-		if (!flag2)
+		bool isFirstTier = nDigits == "1";
+		bool isTower = this.pref == "b";
+		this.upgr1Icon.gameObject.SetActive(!isTower);
+		this.upgr2Icon.gameObject.SetActive(!isTower);
+		this.upgr3Icon.gameObject.SetActive(!isTower && !isFirstTier);
+		Utilites.setLocalPosX(this.upgr1Icon.transform, (!isFirstTier) ? 55f : 100f);
+		Utilites.setLocalPosX(this.upgr2Icon.transform, (!isFirstTier) ? 155f : 200f);
+		if (!isTower)
 		{
 			// Each sub-upgrade is shown locked until the node is bought and the sub-upgrade before
 			// it is bought, so they must be bought in order.
-			bool flag3 = this.curItem.state == "locked" || this.curItem.state == "unlocked";
-			this.upgr1Icon.setState(this.curItem.upgr1TextureName, this.curItem.isUpgr1Bougth, this.curItem.upgr1.price.ToString(), this.curItem.upgr1.description, this.curItem, flag3);
-			flag3 = (flag3 || !this.curItem.isUpgr1Bougth);
-			this.upgr2Icon.setState(this.curItem.upgr2TextureName, this.curItem.isUpgr2Bougth, this.curItem.upgr2.price.ToString(), this.curItem.upgr2.description, this.curItem, flag3);
+			bool isLocked = this.curItem.state == "locked" || this.curItem.state == "unlocked";
+			this.upgr1Icon.setState(this.curItem.upgr1TextureName, this.curItem.isUpgr1Bougth, this.curItem.upgr1.price.ToString(), this.curItem.upgr1.description, this.curItem, isLocked);
+			isLocked = (isLocked || !this.curItem.isUpgr1Bougth);
+			this.upgr2Icon.setState(this.curItem.upgr2TextureName, this.curItem.isUpgr2Bougth, this.curItem.upgr2.price.ToString(), this.curItem.upgr2.description, this.curItem, isLocked);
 			if (nDigits != "1")
 			{
-				flag3 = (flag3 || !this.curItem.isUpgr2Bougth);
-				this.upgr3Icon.setState(this.curItem.upgr3TextureName, this.curItem.isUpgr3Bougth, this.curItem.upgr3.price.ToString(), this.curItem.upgr3.description, this.curItem, flag3);
+				isLocked = (isLocked || !this.curItem.isUpgr2Bougth);
+				this.upgr3Icon.setState(this.curItem.upgr3TextureName, this.curItem.isUpgr3Bougth, this.curItem.upgr3.price.ToString(), this.curItem.upgr3.description, this.curItem, isLocked);
 			}
 		}
-		string text = this.curItem.state;
+		string state = this.curItem.state;
 		// A bought cannon node that still has sub-upgrades left shows as "upgrade" on the buy
 		// button rather than as finished.
-		if (text == "bought" && !flag2 && !this.curItem.isAllBought)
+		if (state == "bought" && !isTower && !this.curItem.isAllBought)
 		{
-			text = "upgrade";
+			state = "upgrade";
 		}
-		this.btBuyUpgrade.setState(text, this.curItem.price);
+		this.btBuyUpgrade.setState(state, this.curItem.price);
 		// The price turns red when it is above the balance, otherwise orange.
 		Color color = (this.curItem.price > Saves.curSaves.currentTowerPoints) ? new Color(1f, 0.15294118f, 0f) : new Color(1f, 0.5647059f, 0f);
 		Utilites.setColor(this.btBuyUpgrade.txtPrice, color);
-		if (text == "locked")
+		if (state == "locked")
 		{
 			this.txtLockedMax.GetComponent<UILocalize>().SetKey("Locked");
 		}
@@ -625,12 +624,12 @@ public class GlobalUpgradeMenu : MonoBehaviour
 
 	public void HandleBtToweronMouseDown(object sender, EventArgs e)
 	{
-		exCheckbox exCheckbox = sender as exCheckbox;
-		if (exCheckbox == this.btCurSelected)
+		exCheckbox tab = sender as exCheckbox;
+		if (tab == this.btCurSelected)
 		{
 			return;
 		}
-		this.selectTab(exCheckbox);
+		this.selectTab(tab);
 	}
 
 	private void selectTab(exCheckbox tab)
@@ -684,21 +683,21 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			this.txtFeature2.GetComponent<UILocalize>().SetKey("more damage");
 			this.txtCurrentResearch.GetComponent<UILocalize>().SetKey("Machine Gun Research");
 		}
-		bool flag = this.pref != "b";
-		this.txtFeature1.gameObject.SetActive(flag);
-		this.txtFeature2.gameObject.SetActive(flag);
-		if (flag)
+		bool isCannon = this.pref != "b";
+		this.txtFeature1.gameObject.SetActive(isCannon);
+		this.txtFeature2.gameObject.SetActive(isCannon);
+		if (isCannon)
 		{
 			this.txtFeature1.ForceUpdateMesh(this.txtFeature1.meshFilter.mesh);
 			this.txtFeature2.ForceUpdateMesh(this.txtFeature2.meshFilter.mesh);
 			// The border pieces sit 20 units outside half the text width. For a 100-wide label
 			// they go to -70 and 70. ForceUpdateMesh first makes the width match the new text.
-			float num = this.txtFeature1.boundingRect.width / 2f + 20f;
-			Utilites.setLocalPosX(this.txtFeature1.transform.Find("borderLeft"), -num);
-			Utilites.setLocalPosX(this.txtFeature1.transform.Find("borderRight"), num);
-			num = this.txtFeature2.boundingRect.width / 2f + 20f;
-			Utilites.setLocalPosX(this.txtFeature2.transform.Find("borderLeft"), -num);
-			Utilites.setLocalPosX(this.txtFeature2.transform.Find("borderRight"), num);
+			float borderX = this.txtFeature1.boundingRect.width / 2f + 20f;
+			Utilites.setLocalPosX(this.txtFeature1.transform.Find("borderLeft"), -borderX);
+			Utilites.setLocalPosX(this.txtFeature1.transform.Find("borderRight"), borderX);
+			borderX = this.txtFeature2.boundingRect.width / 2f + 20f;
+			Utilites.setLocalPosX(this.txtFeature2.transform.Find("borderLeft"), -borderX);
+			Utilites.setLocalPosX(this.txtFeature2.transform.Find("borderRight"), borderX);
 		}
 		this.cornerB.GetComponent<Renderer>().enabled = false;
 		this.cornerH.GetComponent<Renderer>().enabled = false;
@@ -711,10 +710,10 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		else
 		{
 			this.cornerB.GetComponent<Renderer>().enabled = true;
-			float num2 = 1f;
+			float flipY = 1f;
 			if (this.btCurSelected == this.btSG || this.btCurSelected == this.btEG)
 			{
-				num2 = -1f;
+				flipY = -1f;
 			}
 			if (this.btCurSelected == this.btEG || this.btCurSelected == this.btMG)
 			{
@@ -724,8 +723,8 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			{
 				this.cornerB.height = 186f;
 			}
-			this.cornerB.scale = new Vector2(1f, 1f * num2);
-			this.cornerB.offset = new Vector2(10f, -10f * num2);
+			this.cornerB.scale = new Vector2(1f, 1f * flipY);
+			this.cornerB.offset = new Vector2(10f, -10f * flipY);
 		}
 		// The tower tree has two parallel chains (0→2→4 and 1→3→5) at fixed positions. Cannons use
 		// one chain, 0→1, that forks at 1 into 2→4 and 3→5, at each button's stored position.
@@ -778,7 +777,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		// panel.
 		this.curItem = this.buttonsUpgr[0];
 		this.curItem.selection.setAlpha(1f);
-		this.HandleMonMouseDown(this.curItem.GetComponent<MouseInteractive>(), null);
+		this.HandleUpgrButtonMouseDown(this.curItem.GetComponent<MouseInteractive>(), null);
 	}
 
 	private void Update()
@@ -868,10 +867,9 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		{
 			this.upgrState = 3;
 			Vector3 position = this.buttonsUpgr[1].transform.position;
-			float x = position.x;
 			position.y += 57f;
 			position.z = -55f;
-			this.mainMenu.map.help.showArrow(20, x, position.y, 180f, 0f);
+			this.mainMenu.map.help.showArrow(20, position.x, position.y, 180f, 0f);
 			this.mainMenu.map.help.GetComponent<Animation>().Stop();
 			this.hintYourMoney.gameObject.SetActive(true);
 			this.hintYourMoney.show(0.8f, null, true);
@@ -894,10 +892,10 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		if (this.upgrState == 4 && this.counter > 0.5f)
 		{
 			this.upgrState = 5;
-			Vector3 position2 = this.btBuyUpgrade.transform.position;
-			position2.y += 53f;
-			position2.z = -55f;
-			this.mainMenu.map.help.showArrow(20, position2.x, position2.y, 180f, 0f);
+			Vector3 arrowPos = this.btBuyUpgrade.transform.position;
+			arrowPos.y += 53f;
+			arrowPos.z = -55f;
+			this.mainMenu.map.help.showArrow(20, arrowPos.x, arrowPos.y, 180f, 0f);
 		}
 		if (this.upgrState == 5 && Saves.curSaves.upgrMachineGunIndex.IndexOf("2") > -1)
 		{
@@ -908,10 +906,10 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		if (this.upgrState == 6 && this.counter > 1f)
 		{
 			this.upgrState = 7;
-			Vector3 position3 = this.btBuyUpgrade.transform.position;
-			position3.y += 53f;
-			position3.z = -55f;
-			this.mainMenu.map.help.showArrow(20, position3.x, position3.y, 180f, 0f);
+			Vector3 arrowPos = this.btBuyUpgrade.transform.position;
+			arrowPos.y += 53f;
+			arrowPos.z = -55f;
+			this.mainMenu.map.help.showArrow(20, arrowPos.x, arrowPos.y, 180f, 0f);
 		}
 		if (this.upgrState == 7 && Saves.curSaves.upgrMachineGunIndex.IndexOf("2-1") > -1)
 		{
@@ -928,10 +926,10 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			this.buttonsUpgr[1].transform.localPosition = this.btUpgrPos;
 			this.buttonsUpgr[1].line.position = this.linePos;
 			this.btBuyUpgrade.transform.localPosition = this.btBuyPos;
-			Vector3 position4 = this.btDone.transform.position - base.transform.position;
-			position4.y -= 25f;
-			position4.z = -55f;
-			this.hintsCloud.show("well done", position4);
+			Vector3 cloudPos = this.btDone.transform.position - base.transform.position;
+			cloudPos.y -= 25f;
+			cloudPos.z = -55f;
+			this.hintsCloud.show("well done", cloudPos);
 			this.mainMenu.map.help.hideHint();
 			Utilites.setLocalPosZ(this.btDone.transform, -51f);
 			// Once this flag is set, Update stops calling updateHelp and starts handling the back

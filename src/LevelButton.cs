@@ -111,8 +111,8 @@ public class LevelButton : MouseInteractive
 		else if (state == 6)
 			textureName = "tw_challenge_win";
 		
-		exSprite text = GetComponent<exSprite>();
-		text.SetSprite(text.atlas, text.atlas.GetIndexByName(textureName));
+		exSprite sprite = GetComponent<exSprite>();
+		sprite.SetSprite(sprite.atlas, sprite.atlas.GetIndexByName(textureName));
 	}
 	
 	public void show(bool showChallenge)
