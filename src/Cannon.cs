@@ -267,7 +267,7 @@ public class Cannon: MonoBehaviour {
 				
 				// reloadCounter counts down from reload, so reloadProc goes from 0 to 1. With
 				// reload 3000, 6 bullets and 1500 ms left, the clip shows 3 bullets.
-				float reloadProc = 1-(float)reloadCounter / (float)reload; 
+				float reloadProc = 1-(float)reloadCounter / reload; 
 				bulletsCounter = Mathf.FloorToInt(bullets * reloadProc); 	
 				if (reloadCounter <= 0) {
 					state = 1;
@@ -592,7 +592,7 @@ public class Cannon: MonoBehaviour {
 			upgr = upgr2;
 			modifers = modifers2;
 			nextUpgrMinPrice = getUpgradePrice(2 );
-			float price2 = (int)getUpgradePrice(3 );
+			float price2 = getUpgradePrice(3 );
 			canNextUpgrade = (maxUpgradeIndex1 > 2 || maxUpgradeIndex2 > 2);
 			// From upgrade 2 the tree forks. The hint shows the cheaper branch, or branch 3-2 if
 			// branch 1 cannot go past 2.
