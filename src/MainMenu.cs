@@ -101,7 +101,7 @@ public class MainMenu : MonoBehaviour
         {
             // Phones whose camera size is exactly 342 put the play and credits buttons 15 and 10
             // units lower than on other phones.
-            if (Utilites.cameraSize == 342f)
+            if (Utilites.cameraSize == Utilites.cameraSizeIPhone)
             {
                 btPlay.transform.setLocalPosY(15);
 

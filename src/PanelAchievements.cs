@@ -38,11 +38,11 @@ public class PanelAchievements : MonoBehaviour
 		if (Utilites.isPhone) {
 			// Phone layouts nudge the containers for the two known camera sizes. Other sizes keep
 			// the scene layout.
-			if (Utilites.cameraSize == 342) {						
+			if (Utilites.cameraSize == Utilites.cameraSizeIPhone) {						
 				Utilites.setLocalPosY (containerTop, -39);
 				Utilites.setLocalPosY (containerBottom.transform, 20);
 				Utilites.setLocalPosY (buttons, -15);
-			} else if (Utilites.cameraSize == 320) {
+			} else if (Utilites.cameraSize == Utilites.cameraSizeIPhone5) {
 				Utilites.setLocalPosY (containerTop, -63);
 				Utilites.setLocalPosY (containerBottom.transform, 40);
 				Utilites.setLocalPosY (buttons, -15);

@@ -12,7 +12,7 @@ public class TowerCannonPath : MonoBehaviour
 	public void initialize(Tower t)
 	{
 		tower = t;
-		path = new int[6,3];
+		path = new int[Tower.ROW_COUNT,Tower.COL_COUNT];
 		
 		tower.instPathCircle.SetActive(false);
 	}
@@ -51,9 +51,9 @@ public class TowerCannonPath : MonoBehaviour
 		int targetCol = col2;
 		// Clears the whole 6x3 grid, not just the live floors, so no marks from an earlier call
 		// survive.
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Tower.ROW_COUNT; i++)
 		{
-			for (int j = 0; j < 3; j++)
+			for (int j = 0; j < Tower.COL_COUNT; j++)
 			{
 				path[i,j] = 0;
 			}
@@ -78,7 +78,7 @@ public class TowerCannonPath : MonoBehaviour
 				{
 					break;
 				}
-				for (int j = 0; j < 3; j++)
+				for (int j = 0; j < Tower.COL_COUNT; j++)
 				{
 					if (path[i,j] == tempCounter)
 					{
@@ -94,7 +94,7 @@ public class TowerCannonPath : MonoBehaviour
 								path[i,j-1] = tempCounter + 1;
 							}
 						}
-						if (j + 1 < 3)
+						if (j + 1 < Tower.COL_COUNT)
 						{
 							if (path[i,j+1] == 0)
 							{
@@ -140,7 +140,7 @@ public class TowerCannonPath : MonoBehaviour
 					continue;
 				}
 			}
-			if (col2 + 1 < 3)
+			if (col2 + 1 < Tower.COL_COUNT)
 			{
 				if (this.path[row2,col2+1] == tempCounter)
 				{
