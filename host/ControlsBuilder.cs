@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level's controls (issue 7): the buy and upgrade menus with their buttons and price texts,
+/// The level's controls: the buy and upgrade menus with their buttons and price texts,
 /// the eye, wave and shop buttons, the hints, and the swipe reader on the level's camera.
 /// </summary>
 public static class ControlsBuilder
