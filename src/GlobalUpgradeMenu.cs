@@ -99,13 +99,13 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			this.ipadGear2.gameObject.SetActive(false);
 		}
 		this.btMG.isChecked = true;
-		this.btTower.onCheckedChange += new EventHandler(this.HandleBtToweronMouseDown);
-		this.btMG.onCheckedChange += new EventHandler(this.HandleBtToweronMouseDown);
-		this.btHG.onCheckedChange += new EventHandler(this.HandleBtToweronMouseDown);
-		this.btEG.onCheckedChange += new EventHandler(this.HandleBtToweronMouseDown);
-		this.btSG.onCheckedChange += new EventHandler(this.HandleBtToweronMouseDown);
+		this.btTower.onCheckedChange += new EventHandler(this.HandleTabCheckedChange);
+		this.btMG.onCheckedChange += new EventHandler(this.HandleTabCheckedChange);
+		this.btHG.onCheckedChange += new EventHandler(this.HandleTabCheckedChange);
+		this.btEG.onCheckedChange += new EventHandler(this.HandleTabCheckedChange);
+		this.btSG.onCheckedChange += new EventHandler(this.HandleTabCheckedChange);
 		this.calcNewCannonOpen();
-		this.HandleBtToweronMouseDown(this.btMG, null);
+		this.HandleTabCheckedChange(this.btMG, null);
 		for (int i = 0; i < this.buttonsUpgr.Length; i++)
 		{
 			this.buttonsUpgr[i].GetComponent<MouseInteractive>().onMouseDown += new EventHandler(this.HandleUpgrButtonMouseDown);
@@ -390,7 +390,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		// After resetUpgrades the free starting upgrades must be granted again, and tab locks
 		// reapplied, before the tab is redrawn.
 		this.calcNewCannonOpen();
-		// selectTab is called directly because HandleBtToweronMouseDown ignores a click on the tab
+		// selectTab is called directly because HandleTabCheckedChange ignores a click on the tab
 		// that is already selected.
 		this.selectTab(this.btCurSelected);
 		this.updateGUI();
@@ -622,7 +622,7 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		this.updateNewIcons();
 	}
 
-	public void HandleBtToweronMouseDown(object sender, EventArgs e)
+	public void HandleTabCheckedChange(object sender, EventArgs e)
 	{
 		exCheckbox tab = sender as exCheckbox;
 		if (tab == this.btCurSelected)
@@ -849,8 +849,8 @@ public class GlobalUpgradeMenu : MonoBehaviour
 			this.btBuyPos = this.btBuyUpgrade.transform.localPosition;
 			this.btDonePos = this.btDone.transform.localPosition;
 			// An extra Done handler removes the tutorial backdrop when leaving. It unsubscribes
-			// itself in btDoneClick2.
-			this.btDone.onClick += new EventHandler(this.btDoneClick2);
+			// itself in btDoneClickHelp.
+			this.btDone.onClick += new EventHandler(this.btDoneClickHelp);
 			this.mainMenu.map.help.hideHint();
 			this.linePos = this.buttonsUpgr[1].line.position;
 			// Moving the node forward in z also moves its child connector line, so the line's
@@ -938,9 +938,9 @@ public class GlobalUpgradeMenu : MonoBehaviour
 		}
 	}
 
-	public void btDoneClick2(object sender, EventArgs e)
+	public void btDoneClickHelp(object sender, EventArgs e)
 	{
-		this.btDone.onClick -= new EventHandler(this.btDoneClick2);
+		this.btDone.onClick -= new EventHandler(this.btDoneClickHelp);
 		this.mainMenu.map.hideHelpUpgrade();
 		Utilites.setLocalPosZ(this.btDone.transform, this.btDonePos.z);
 		this.bgUpgrade.gameObject.SetActive(false);
